@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Data.SqlClient;
-using NewTeacher.DB;
 using NewTeacher.FTeacherDB;
 using System.Security.Cryptography;
 using Xamarin.Essentials;

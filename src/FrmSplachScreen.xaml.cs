@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static NewTeacher.FTeacherDB.FTables;
+using NewTeacher.FTeacherDB.FTables;
 
 namespace NewTeacher
 {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmExamVedio : ContentPage
     {
         bool dy()
@@ -216,7 +215,7 @@ namespace NewTeacher.FStudent
                         App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(ExamModel1, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان شهرى", VediwoID, Globalvedionam, GlobalVedioLink));
                     }
                 }
-                if (GlobalVedioLink == "امتحان الحصة")
+                else
                 {
                     using (SqlConnection myconn = new SqlConnection(DBConnection.ConnectionString))
                     {

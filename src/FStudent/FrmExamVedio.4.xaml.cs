@@ -7,10 +7,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using System.ComponentModel.Design.Serialization;
-using NewTeacher.Interface;
 using Xamarin.Essentials;
 
 namespace NewTeacher.FStudent

@@ -5,10 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmExamVedio : ContentPage
     {
-        private async void BtnNext_Clicked(object sender, EventArgs e)
+        private async void BtnLast_Clicked(object sender, EventArgs e)
         {
             try
             {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmExamVedio : ContentPage
     {
         private SqlCommand AnswerCommand(string Sql, SqlConnection Con)
@@ -23,13 +22,13 @@ namespace NewTeacher.FStudent
         {
             try
             {
-                if (Chk1.IsChecked == false && Chk2.IsChecked == false && Chk3.IsChecked == false && Chk4.IsChecked == false && (TxtAnswer.Text == "" || TxtAnswer.Text == String.Empty || TxtAnswer.Text == null))
+                if (!skip && Chk1.IsChecked == false && Chk2.IsChecked == false && Chk3.IsChecked == false && Chk4.IsChecked == false && (TxtAnswer.Text == "" || TxtAnswer.Text == String.Empty || TxtAnswer.Text == null))
                 {
                     await DisplayAlert("خطأ", "من فضلك تأكد من اجابة السؤال", "ok");
                     return;
                 }
 
-                bool Answer = await DisplayAlert("سؤال", "هل تريد حفظ هذا السؤال والانتقال الى التالى", "نعم", "لا");
+                bool Answer = skip || await DisplayAlert("سؤال", "هل تريد حفظ هذا السؤال والانتقال الى التالى", "نعم", "لا");
                 if (Answer == true)
                 {
                     var Ans = "";
@@ -58,6 +57,7 @@ namespace NewTeacher.FStudent
                         Ans = TxtAnswer.Text;
 
                     }
+                    if (skip) { Ans = "codeprint"; skip = false; }
 
                     var Update = "new";
 

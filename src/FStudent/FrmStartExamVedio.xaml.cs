@@ -1,4 +1,3 @@
-using NewTeacher.FTeacher;
 using System;
 using System.Data;
 using System.Data.SqlClient;

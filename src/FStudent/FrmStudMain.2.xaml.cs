@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [DesignTimeVisible(false)]
     public partial class FrmStudMain : TabbedPage
     {
         /// <summary>

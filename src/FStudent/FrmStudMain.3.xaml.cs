@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [DesignTimeVisible(false)]
     public partial class FrmStudMain : TabbedPage
     {
         // Item layout for the list of video parts.

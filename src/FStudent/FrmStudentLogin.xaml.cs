@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using NewTeacher.FTeacherDB;
 using NewTeacher.FTeacherDB.FTables;
 using Plugin.Connectivity;
-using Plugin.Settings;
 using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

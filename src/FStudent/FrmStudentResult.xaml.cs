@@ -1,5 +1,3 @@
-using NewTeacher.admin;
-using NewTeacher.Login;
 using System;
 using System.Data.SqlClient;
 using Xamarin.Forms;

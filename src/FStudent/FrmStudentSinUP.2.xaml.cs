@@ -2,13 +2,17 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using MagicGradients;
 using Plugin.InputKit.Shared.Controls;
-using NewTeacher.Control;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmStudentSinUP : ContentPage
     {
+        Picker CmbGover, CmbCenter, CmbStage, CmbGroub;
+        Entry TxtUserName, TxtEmail, TxtPhon, TxtFatherPhon, TxtPassword, TxtConfirm;
+        Label lblAlert;
+        Button BtnLogin;
+        ActivityIndicator Waiter;
+
         /// <summary>
         /// Builds the whole page in code. Field order runs from governorate through group, then
         /// name, contacts and passwords, matching the order the student fills them in.
@@ -38,10 +42,10 @@ namespace NewTeacher.FStudent
             CmbGover.SelectedIndexChanged += CmbGover_SelectedIndexChanged;
 
             CmbCenter = CreatePicker(mainColor);
-            CmbCenter.SelectedIndexChanged += CmbCenter_SelectedIndexChanged;
+            CmbCenter.SelectedIndexChanged += OnCmbCenter;
 
             CmbStage = CreatePicker(mainColor);
-            CmbStage.SelectedIndexChanged += CmbStage_SelectedIndexChanged;
+            CmbStage.SelectedIndexChanged += (sender, e) => LloadGroub();
 
             CmbGroub = CreatePicker(mainColor);
             CmbGroub.SelectedIndexChanged += CmbGroub_SelectedIndexChanged;
@@ -242,7 +246,7 @@ namespace NewTeacher.FStudent
                 BorderWidth = 1
             };
             Grid.SetRow(BtnLogin, 2);
-            BtnLogin.Clicked += BtnLogin_Clicked;
+            BtnLogin.Clicked += BtnSignUp_Clicked;
 
             var grid = new Grid
             {

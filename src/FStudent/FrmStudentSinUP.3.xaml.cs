@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NewTeacher.FStudent
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmStudentSinUP : ContentPage
     {
         /// <summary>

@@ -1,6 +1,4 @@
 using MagicGradients;
-using NewTeacher.Admin;
-using NewTeacher.FAdmin;
 using System;
 using System.Data.SqlClient;
 using System.Linq;
@@ -18,8 +16,8 @@ namespace NewTeacher.FStudent
         public FrmStudentSinUP()
         {
             InitializeComponent();
-            SelectSGover();
-            SelectStage();
+            LloadGover();
+            Lload();
         }
         async void SelectSGover()
         {
@@ -36,7 +34,7 @@ namespace NewTeacher.FStudent
                     CmdSGover.Parameters.AddWithValue("@type", type);
                     SqlDataReader DRSGover = CmdSGover.ExecuteReader();
                     while (DRSGover.Read())
-                        CmbGover.Items.Add(DRSGover.GetValue(1));
+                        CmbGover.Items.Add(DRSGover.GetValue(1).ToString());
                     DRSGover.Close();
                     Con.Close();
                 }
@@ -62,7 +60,7 @@ namespace NewTeacher.FStudent
                 CmdStage.Parameters.AddWithValue("@type", type);
                 SqlDataReader DRStage = CmdStage.ExecuteReader();
                 while (DRStage.Read())
-                    CmbStage.Items.Add(DRStage.GetValue(1));
+                    CmbStage.Items.Add(DRStage.GetValue(1).ToString());
                 DRStage.Close();
                 Con.Close();
             }
@@ -95,7 +93,7 @@ namespace NewTeacher.FStudent
                         CmdCmbGroup.Parameters.AddWithValue("@type", type);
                         SqlDataReader DRCmbGroup = CmdCmbGroup.ExecuteReader();
                         while (DRCmbGroup.Read())
-                            CmbGroub.Items.Add(DRCmbGroup.GetValue(1));
+                            CmbGroub.Items.Add(DRCmbGroup.GetValue(1).ToString());
                         DRCmbGroup.Close();
                         Con.Close();
 
@@ -202,15 +200,6 @@ namespace NewTeacher.FStudent
                             CmdInsert.Parameters.AddWithValue("@CenterID", CenterID);
                             CmdInsert.ExecuteNonQuery();
 
-                            Client client = new Client()
-                            {
-                                Name = TxtUserName.Text.Trim(),
-                                Email = TxtEmail.Text.Trim(),
-                                Status = "Active",
-                                Id = 0,
-                                Password = TxtPassword.Text.Trim()
-                            };
-                            Message message = new Message();
 
                             Con.Close();
                         }
@@ -279,7 +268,7 @@ namespace NewTeacher.FStudent
             }
         }
 
-        async void CmbGover_SelectedIndexChanged(object sender, EventArgs e)
+        async void CmbSGover_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (CmbGover.SelectedIndex > -1)
             {
@@ -306,7 +295,7 @@ namespace NewTeacher.FStudent
                         CmdCenter.Parameters.AddWithValue("@S_GoverID", goverID);
                         SqlDataReader DRCenter = CmdCenter.ExecuteReader();
                         while (DRCenter.Read())
-                            CmbCenter.Items.Add(DRCenter.GetValue(1));
+                            CmbCenter.Items.Add(DRCenter.GetValue(1).ToString());
                         DRCenter.Close();
                         Con.Close();
                     };
@@ -348,7 +337,7 @@ namespace NewTeacher.FStudent
                         CmdGrub.Parameters.AddWithValue("@StageID", StageID);
                         SqlDataReader DRGrub = CmdGrub.ExecuteReader();
                         while (DRGrub.Read())
-                            CmbGroub.Items.Add(DRGrub.GetValue(1));
+                            CmbGroub.Items.Add(DRGrub.GetValue(1).ToString());
                         DRGrub.Close();
 
 

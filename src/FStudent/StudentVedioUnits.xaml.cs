@@ -223,10 +223,10 @@ namespace NewTeacher.FStudent
 					var heroVedioname = selectedItem.VideoName;
 					// The loading page is shown for about 100 ms, then hidden before navigating,
 					// so it covers only that delay and not the loading of the next page.
-					DependencyService.Get<FStudent.ILodingPageService>().InitLoadingPage(new FStudent.LoadingIndicatorPage1());
-					DependencyService.Get<FStudent.ILodingPageService>().ShowLoadingPage();
+					DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
+					DependencyService.Get<ILodingPageService>().ShowLoadingPage();
 					await System.Threading.Tasks.Task.Delay(100);
-					DependencyService.Get<FStudent.ILodingPageService>().HideLoadingPage();
+					DependencyService.Get<ILodingPageService>().HideLoadingPage();
 					await Navigation.PushAsync(new FrmAfterUnit(GlobalID, heroVedioname, heroid, heroVedioLink));
 					// Clearing the selection lets the same video be tapped again after returning,
 					// and the ItemSelected event raised by this reset reaches the null branch
