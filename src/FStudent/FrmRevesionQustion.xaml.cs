@@ -741,10 +741,6 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND S
                         return;
                     }
                 }
-                Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
-                Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
-                Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
-                stkAnswer.IsVisible = false;
                 using (SqlConnection con = new SqlConnection(DBConnection.ConnectionString))
                 {
                     if (con.State == System.Data.ConnectionState.Closed)
@@ -766,6 +762,10 @@ AND ServerAnswerBankID<@QuestionID AND ServerStudentID=@StudentID order by Serve
                         while (dr.Read())
                         {
                             check2 = 1;
+                            Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
+                            Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
+                            Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
+                            stkAnswer.IsVisible = false;
 
                             imagenext = dr.GetValue(4).ToString();
                             
@@ -1178,10 +1178,6 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND S
                         return;
                     }
                 }
-                Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
-                Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
-                Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
-                stkAnswer.IsVisible = false;
 
                 using (SqlConnection con = new SqlConnection(DBConnection.ConnectionString))
                 {
@@ -1205,6 +1201,10 @@ AND ServerAnswerBankID>@QuestionID AND ServerStudentID=@StudentID order by Serve
                             while (dr.Read())
                             {
                                 check2 = 1;
+                                Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
+                                Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
+                                Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
+                                stkAnswer.IsVisible = false;
 
                                 imagenext = dr.GetValue(4).ToString();
                                 QustionID = int.Parse(dr.GetValue(14).ToString());

@@ -136,7 +136,7 @@ namespace NewTeacher.FStudent
                             update.ExecuteNonQuery();
 
                             App.Current.MainPage.Navigation.PopAsync();
-                            App.Current.MainPage.Navigation.PushAsync(new FrmStudMain(ServerStudentID, GlobalStagID, UserName, Sec, ClassState,ActivState));
+                            App.Current.MainPage.Navigation.PushAsync(new FrmStudMain(ServerStudentID, GlobalStagID, UserName, ActivState, ClassState, Sec));
 
                         }
                         scon.Close();

@@ -70,7 +70,7 @@ namespace System.Data.SqlClient
         SqliteCommand Prepare()
         {
             var command = Connection.Inner.CreateCommand();
-            command.CommandText = CommandType == CommandType.StoredProcedure ? SqlConnection.Resource(CommandText + ".sql") : Translate(CommandText);
+            command.CommandText = CommandType == CommandType.StoredProcedure ? SqlConnection.Resource(CommandText.Trim('[', ']') + ".sql") : Translate(CommandText);
             foreach (var parameter in Parameters)
                 command.Parameters.AddWithValue(parameter.ParameterName, parameter.Value ?? DBNull.Value);
             return command;

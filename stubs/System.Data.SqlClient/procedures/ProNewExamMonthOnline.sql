@@ -1,0 +1,5 @@
+-- ProNewExamMonthOnline(@StudentID,@StageID): the stage's visible online monthly exams that the student has not answered.
+SELECT e.ServerMonthExamID, e.ServerExamName FROM TblServerMonthExam e
+WHERE e.ServerStageID = @StageID AND e.ServerExamType = 'online' AND e.ServerExamVisible = 'yes'
+AND NOT EXISTS (SELECT 1 FROM TblServerMonthExamAnswer a WHERE a.ServerStudentID = @StudentID AND a.ServerMonthExamID = e.ServerMonthExamID)
+ORDER BY e.ServerMonthExamID;
