@@ -77,6 +77,7 @@ namespace NewTeacher.FStudent
             carouselView.ItemsSource = L1;
         
             Load();
+            carouselAlert.ItemTemplate = CreateAlertTemplate();
             PageUpdate();
         }
         Stream GetStreamFromFile(string filename)

@@ -33,7 +33,7 @@ namespace NewTeacher.FStudent
                     myConnection.Open();
                     foreach (string sql in new[]
                     {
-                        "Select VideoName," + Right + ",Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo a join TblServerVideoExam e on e.ServerVideoExamID=a.ServerVideoExamID join TblServerVideo v on v.ServerVideoID=e.ServerVideoID where ServerStudentID=@StudentID group by a.ServerVideoExamID,VideoName",
+                        "Select VideoName," + Right + ",Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo a join TblServerVideo v on v.ServerVideoID=a.ServerVideoID where ServerStudentID=@StudentID group by a.ServerVideoExamID,VideoName",
                         "Select ServerExamName," + Right + ",Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where ServerStudentID=@StudentID group by ServerMonthExamID,ServerExamName"
                     })
                     {

@@ -1,12 +1,12 @@
 // Stand-in for the phone's Xamarin.Forms platform: it starts the app, shows its pages as text and passes on a person's taps.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using KitRadio = Plugin.InputKit.Shared.Controls.RadioButton;
@@ -24,6 +24,7 @@ namespace PhoneStandIn
         static Page shownTop, shownLeaf;
         static bool printed; // the shown page was printed since it came
         static Tee tee;
+        static System.IO.TextWriter output;
         static Exception crash;
 
         /// <summary>What the last command printed: alerts, links opened, the pages passed and the page now shown.</summary>
@@ -35,18 +36,26 @@ namespace PhoneStandIn
         /// <summary>Starts the app anew, as the phone does: new App(true), then its MainPage.</summary>
         public static void Start()
         {
-            if (tee == null)
+            if (Console.Out != output) // a test host may set its own between tests
             {
                 Console.SetOut(tee = new Tee(Console.Out));
+                output = Console.Out;
+            }
+            if (Loop == null)
+            {
+                // The app's Task.Delay ends on a pool thread: keep threads free for it while this one waits (test runners hold some).
+                ThreadPool.GetMinThreads(out int workers, out int ports);
+                ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
                 Device.PlatformServices = new PlatformServices();
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                Ticker.SetDefault(Ticker);
-                MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, "Xamarin.AlertSent", (page, alert) => OnAlert(alert));
+                Xamarin.Forms.Internals.Ticker.SetDefault(Ticker);
+                MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, "Xamarin.SendAlert", (page, alert) => OnAlert(alert)); // Page.AlertSignalName
             }
             Loop = new UiLoop();
             lock (timers) timers.Clear();
             alerts.Clear();
             shownTop = shownLeaf = null;
+            crash = null;
             now = 0;
             Do(() => new NewTeacher.App(true).SendStart());
         }
@@ -221,22 +230,24 @@ namespace PhoneStandIn
             }
         }
 
-        // Idle: nothing queued, no animation running, no page change, and no async event handler still running
-        // (unless it waits on an alert), for quietMs (a Task.Delay of the app's ends in that time).
+        // Idle: nothing queued, no animation running, no page change, no async event handler still running (unless it
+        // waits on an alert; at most 10 s, 1 s between timer ticks), for quietMs (a Task.Delay of the app's ends in that
+        // time), and no work waiting for a pool thread.
         static void RunUntilIdle(int quietMs)
         {
             var quiet = Stopwatch.StartNew();
             while (true)
             {
+                Hook(Application.Current?.MainPage);
                 var work = Loop.Take(0);
                 if (work == null && ShowPage()) { quiet.Restart(); continue; }
                 if (work == null && Ticker.On) work = Ticker.Step;
                 if (work == null)
                 {
                     bool busy = Loop.AsyncVoids > 0 && alerts.Count == 0;
-                    long left = (busy ? 30000 : quietMs) - quiet.ElapsedMilliseconds;
-                    if (left <= 0) return;
-                    work = Loop.Take((int)left);
+                    long left = (busy ? (quietMs > 0 ? 10000 : 1000) : quietMs) - quiet.ElapsedMilliseconds;
+                    if (left <= 0 && ThreadPool.PendingWorkItemCount == 0) return;
+                    work = Loop.Take((int)Math.Max(left, 10));
                     if (work == null) continue;
                 }
                 Guard(work);
@@ -268,6 +279,22 @@ namespace PhoneStandIn
             return page;
         }
 
+        // The phone's NavigationPage renderer: a push or pop ends a moment later, when its animation would.
+        static void Hook(Page page)
+        {
+            if (!(page is INavigationPageController nav)) return;
+            nav.PushRequested -= Later; nav.PushRequested += Later;
+            nav.PopRequested -= Later; nav.PopRequested += Later;
+            nav.PopToRootRequested -= Later; nav.PopToRootRequested += Later;
+        }
+
+        static void Later(object sender, NavigationRequestedEventArgs args)
+        {
+            var done = new TaskCompletionSource<bool>();
+            Loop.Post(() => done.SetResult(true));
+            args.Task = done.Task;
+        }
+
         static Page Leaf(Page top) => top is TabbedPage tabs && tabs.CurrentPage != null ? tabs.CurrentPage : top;
 
         // A page that comes is marked platform-enabled (so its alerts show) and gets Appearing; a page that goes
@@ -281,7 +308,7 @@ namespace PhoneStandIn
             var (oldTop, oldLeaf) = (shownTop, shownLeaf);
             (shownTop, shownLeaf, printed) = (top, leaf, false);
             for (Element e = leaf; e != null; e = e.Parent)
-                if (e is Page p) p.IsPlatformEnabled = true;
+                if (e is Page p) { p.IsPlatformEnabled = true; Hook(p); }
             Guard(() =>
             {
                 if (top != oldTop) { oldTop?.SendDisappearing(); top?.SendAppearing(); }
@@ -337,7 +364,7 @@ namespace PhoneStandIn
         static string Print(Page top)
         {
             if (top == null) return "(no page)\n";
-            var sb = new StringBuilder($"== {top.GetType().Name}: {top.Title} ==\n");
+            var sb = new StringBuilder($"== {top.GetType().Name}{(string.IsNullOrWhiteSpace(top.Title) ? "" : ": " + top.Title.Trim())} ==\n");
             if (top is TabbedPage tabs)
                 sb.Append("tabs: ").AppendJoin(" | ", tabs.Children.Select((c, i) => $"{i} {c.Title}" + (c == tabs.CurrentPage ? " *" : ""))).Append('\n');
             foreach (var (e, name) in Shown(Leaf(top), Names(top)))
@@ -364,10 +391,10 @@ namespace PhoneStandIn
                     return $"picker{n}: " + string.Join(" | ", p.Items.Select((t, i) => $"{i} {t}")) + $" (chosen: {chosen}){off}";
                 case ListView lv:
                     var cells = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
-                    return $"list{n}:{off}" + string.Concat(Enumerable.Range(0, cells.Count).Select(i => $"\n  {i}: {string.Join(" | ", CellTexts(cells[i]))}"));
+                    return $"list{n}:{off}" + string.Concat(Enumerable.Range(0, cells.Count).Select(i => $"\n  {i}: {Line(CellTexts(cells[i]))}".TrimEnd()));
                 case ItemsView iv:
                     var items = (iv.ItemsSource ?? new object[0]).Cast<object>().ToList();
-                    return $"list{n}:{off}" + string.Concat(items.Select((item, i) => $"\n  {i}: {string.Join(" | ", Texts(ItemView(iv, item)))}"));
+                    return $"list{n}:{off}" + string.Concat(items.Select((item, i) => $"\n  {i}: {Line(Texts(ItemView(iv, item)))}".TrimEnd()));
                 case Xamarin.Forms.RadioButton r: return $"radio{n}: ({(r.IsChecked ? "x" : " ")}) {r.ContentAsString()}{off}";
                 case KitRadio k: return $"radio{n}: ({(k.IsChecked ? "x" : " ")}) {k.Text}{off}";
                 case CheckBox c: return $"check{n}: [{(c.IsChecked ? "x" : " ")}]{off}";
@@ -376,11 +403,13 @@ namespace PhoneStandIn
             }
         }
 
-        static string Text(Label l) => (l.Text ?? l.FormattedText?.ToString() ?? "").Replace('\n', ' ');
+        static string Text(Label l) => (l.Text ?? l.FormattedText?.ToString() ?? "").Replace("\r", "").Replace('\n', ' ');
+
+        static string Line(IEnumerable<string> texts) => string.Join(" | ", texts.Where(t => !string.IsNullOrWhiteSpace(t)));
 
         static IEnumerable<string> CellTexts(Cell cell)
         {
-            if (cell is TextCell tc) return new[] { tc.Text, tc.Detail }.Where(t => !string.IsNullOrEmpty(t));
+            if (cell is TextCell tc) return new[] { tc.Text, tc.Detail };
             return cell is ViewCell vc && vc.View != null ? Texts(vc.View) : Enumerable.Empty<string>();
         }
 

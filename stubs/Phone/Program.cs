@@ -13,7 +13,10 @@ namespace PhoneStandIn
             Try(Phone.Start);
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                if (Console.IsInputRedirected) Console.WriteLine($"> {line}"); // a terminal shows what was typed
                 Try(() => Phone.Run(line));
+            }
         }
 
         static void Try(Action command)

@@ -1,0 +1,25 @@
+using PhoneStandIn;
+using Xunit;
+
+namespace NewTeacher.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void J1_SameVersionShowsSplashThenLogin()
+        {
+            Student.Start();
+            Assert.Contains("== FrmSplachScreen ==", Phone.Screen);
+            Assert.Contains("button BtnLogin", Phone.Screen);
+            Assert.IsType<FStudent.FrmStudentLogin>(Phone.Page);
+        }
+
+        [Fact]
+        public void J1_OtherVersionOpensStoreLinkAndNoPage()
+        {
+            Student.Start("0.9");
+            Assert.Contains("open https://play.google.com/store/apps/details?id=com.DorroBex.MB_Biology", Phone.Screen);
+            Assert.Null(Phone.Page);
+        }
+    }
+}
