@@ -346,6 +346,10 @@ namespace PhoneStandIn
             return names;
         }
 
+        // An unnamed button is named by its Clicked handler.
+        static string Handler(Element e) => e is Button || e is ImageButton
+            ? (e.GetType().GetField("Clicked", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(e) as Delegate)?.Method.Name : null;
+
         static bool IsLeaf(Element e) => e is Label || e is InputView || e is Button || e is ImageButton || e is Picker
             || e is ListView || e is ItemsView || e is Xamarin.Forms.RadioButton || e is KitRadio || e is CheckBox || e is WebView;
 
@@ -354,7 +358,7 @@ namespace PhoneStandIn
         {
             if (e is VisualElement v && !v.IsVisible) yield break;
             if (IsLeaf(e) || e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-                yield return (e, names.TryGetValue(e, out var name) ? name : null);
+                yield return (e, names.TryGetValue(e, out var name) ? name : Handler(e));
             if (IsLeaf(e)) yield break;
             foreach (var child in ((IElementController)e).LogicalChildren.ToList())
                 foreach (var s in Shown(child, names))
