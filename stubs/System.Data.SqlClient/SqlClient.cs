@@ -24,16 +24,21 @@ namespace System.Data.SqlClient
         public void Open()
         {
             var file = new SqliteConnectionStringBuilder(connectionString).DataSource;
-            bool create = !File.Exists(file);
             Inner = new SqliteConnection(connectionString);
-            Inner.Open();
-            if (create)
-                using (var command = Inner.CreateCommand())
-                {
-                    command.CommandText = Resource("schema.sql") + Resource("content.sql");
-                    command.ExecuteNonQuery();
-                }
+            lock (Creating) // a timer's thread may open the same new file
+            {
+                bool create = !File.Exists(file);
+                Inner.Open();
+                if (create)
+                    using (var command = Inner.CreateCommand())
+                    {
+                        command.CommandText = Resource("schema.sql") + Resource("content.sql");
+                        command.ExecuteNonQuery();
+                    }
+            }
         }
+
+        static readonly object Creating = new object();
 
         public void Close() => Inner?.Close();
 
