@@ -8,11 +8,8 @@ namespace NewTeacher.FStudent
         public string PartVideoName { get; set; }
     }
 
-    public class ViewPartVedioLocal
+    public class ViewPartVedioLocal : PartVedio
     {
-        public int ServerPartVideoID { get; set; }
-        public int ServerStageID { get; set; }
-        public string PartVideoName { get; set; }
     }
 
     public class CommentVedio
