@@ -117,6 +117,7 @@ namespace PhoneStandIn
             NoAlert();
             if (!(Top() is TabbedPage tabs)) throw new InvalidOperationException("the page has no tabs");
             if (index < 0 || index >= tabs.Children.Count) throw new ArgumentException($"there is no tab {index}");
+            if (!tabs.Children[index].IsEnabled) throw new InvalidOperationException($"tab {index} is off");
             Do(() => tabs.CurrentPage = tabs.Children[index]);
         }
 
@@ -370,7 +371,7 @@ namespace PhoneStandIn
             if (top == null) return "(no page)\n";
             var sb = new StringBuilder($"== {top.GetType().Name}{(string.IsNullOrWhiteSpace(top.Title) ? "" : ": " + top.Title.Trim())} ==\n");
             if (top is TabbedPage tabs)
-                sb.Append("tabs: ").AppendJoin(" | ", tabs.Children.Select((c, i) => $"{i} {c.Title}" + (c == tabs.CurrentPage ? " *" : ""))).Append('\n');
+                sb.Append("tabs: ").AppendJoin(" | ", tabs.Children.Select((c, i) => $"{i} {c.Title}" + (c.IsEnabled ? "" : " [off]") + (c == tabs.CurrentPage ? " *" : ""))).Append('\n');
             foreach (var (e, name) in Shown(Leaf(top), Names(top)))
                 sb.Append(Describe(e, name)).Append('\n');
             foreach (var a in alerts)
@@ -387,7 +388,7 @@ namespace PhoneStandIn
                 case Label l: return $"label{n}: {Text(l)}{off}";
                 case InputView i:
                     string hint = string.IsNullOrEmpty(i.Text) && !string.IsNullOrEmpty(i.Placeholder) ? $" ({i.Placeholder})" : "";
-                    return $"{(e is Editor ? "editor" : "entry")}{n}: \"{i.Text}\"{hint}{off}";
+                    return $"{(e is Editor ? "editor" : "entry")}{n}: \"{i.Text}\"{hint}{(e is Entry en ? Colour(en.TextColor) : "")}{off}";
                 case Button b: return $"button{n}: {b.Text}{off}";
                 case ImageButton _: return $"imagebutton{n}{off}";
                 case Picker p:
@@ -399,13 +400,17 @@ namespace PhoneStandIn
                 case ItemsView iv:
                     var items = (iv.ItemsSource ?? new object[0]).Cast<object>().ToList();
                     return $"list{n}:{off}" + string.Concat(items.Select((item, i) => $"\n  {i}: {Line(Texts(ItemView(iv, item)))}".TrimEnd()));
-                case Xamarin.Forms.RadioButton r: return $"radio{n}: ({(r.IsChecked ? "x" : " ")}) {r.ContentAsString()}{off}";
-                case KitRadio k: return $"radio{n}: ({(k.IsChecked ? "x" : " ")}) {k.Text}{off}";
+                case Xamarin.Forms.RadioButton r: return $"radio{n}: ({(r.IsChecked ? "x" : " ")}) {r.ContentAsString()}{Colour(r.TextColor)}{off}";
+                case KitRadio k: return $"radio{n}: ({(k.IsChecked ? "x" : " ")}) {k.Text}{Colour(k.TextColor)}{off}";
                 case CheckBox c: return $"check{n}: [{(c.IsChecked ? "x" : " ")}]{off}";
                 case WebView w: return $"web{n}: {(w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource ? "(html)" : "")}{off}";
                 default: return $"tap{n}: {e.GetType().Name}{off}";
             }
         }
+
+        // A text colour the app set, other than the default or black: red and green by name, else the hex.
+        static string Colour(Color c) => c.IsDefault || c == default(Color) || c == Color.Black ? ""
+            : c == Color.Red ? " {red}" : c == Color.Green ? " {green}" : $" {{{c.ToHex()}}}";
 
         static string Text(Label l) => (l.Text ?? l.FormattedText?.ToString() ?? "").Replace("\r", "").Replace('\n', ' ');
 

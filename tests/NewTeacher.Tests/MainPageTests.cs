@@ -79,7 +79,7 @@ namespace NewTeacher.Tests
             Student.LogIn();
             Phone.Tap("BtnStudent");
             Assert.Contains("picker CmbGover: 0 الجيزة | 1 القاهرة (chosen: 1 القاهرة)\npicker CmbCenter: 0 المعادى | 1 مدينة نصر (chosen: 1 مدينة نصر)\n"
-                + "entry TxtUserName: \"احمد محمد علي حسن\"\nentry TxtEmail: \"ahmed@example.com\"\nentry TxtPhon: \"01012345678\"\nentry TxtFatherPhon: \"01112345678\"\n", Phone.Screen);
+                + "entry TxtUserName: \"احمد محمد علي حسن\" {#FF1E0A37}\nentry TxtEmail: \"ahmed@example.com\" {#FF1E0A37}\nentry TxtPhon: \"01012345678\" {#FF1E0A37}\nentry TxtFatherPhon: \"01112345678\" {#FF1E0A37}\n", Phone.Screen);
             Phone.Pick("CmbGover", 0);
             Assert.Contains("picker CmbCenter: 0 الدقى | 1 الهرم (chosen: 0 الدقى)", Phone.Screen);
             Phone.Pick("CmbCenter", 1);

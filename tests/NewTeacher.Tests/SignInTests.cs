@@ -53,8 +53,7 @@ namespace NewTeacher.Tests
             Assert.Contains("imagebutton BtnStudentVidew [off]", Phone.Screen);
             Assert.Equal("yes", Student.Sql("SELECT Connected FROM TblServerStudent WHERE ServerStudentID=@ID", ("@ID", 1)));
             Assert.True(Remembered(1));
-            Phone.Tab(1);
-            Assert.Contains("list lstStudentPartVedios:\n  0: الباب الثانى: الوراثة\n  1: الباب الأول: الخلية\n", Phone.Screen);
+            Assert.Equal("tab 1 is off", Assert.Throws<System.InvalidOperationException>(() => Phone.Tab(1)).Message);
         }
 
         [Fact]
@@ -91,6 +90,7 @@ namespace NewTeacher.Tests
             Assert.Contains("label lblUser: مرحبا بك / محمود سامى عبد الله", Phone.Screen);
             Assert.Contains("button BtnPay", Phone.Screen);
             Assert.Contains("imagebutton BtnStudentVidew [off]", Phone.Screen);
+            Assert.Contains("tabs: 0 الرئيسية * | 1 المحاضرات [off] | 2 الامتحانات [off] | 3 الاسئلة [off]\n", Phone.Screen);
             Assert.Equal(Inactive, Student.Sql("SELECT Active FROM TblServerStudent WHERE ServerStudentID=@ID AND StudentPhone=@Phone AND ServerStageID=@Stage AND ServerCenterID=@Center AND ServerGroupID=@Group",
                 ("@ID", 2), ("@Phone", "01098765432"), ("@Stage", 2), ("@Center", 1), ("@Group", 3)));
             Assert.True(Remembered(2));
