@@ -409,7 +409,7 @@ namespace PhoneStandIn
         }
 
         // A text colour the app set, other than the default or black: red and green by name, else the hex.
-        static string Colour(Color c) => c.IsDefault || c == default(Color) || c == Color.Black ? ""
+        static string Colour(Color c) => c.IsDefault || c == Color.Black ? ""
             : c == Color.Red ? " {red}" : c == Color.Green ? " {green}" : $" {{{c.ToHex()}}}";
 
         static string Text(Label l) => (l.Text ?? l.FormattedText?.ToString() ?? "").Replace("\r", "").Replace('\n', ' ');
