@@ -33,6 +33,8 @@ namespace NewTeacher
             string serverCurrentVersion = "";
             // The server version is read synchronously before any page is set, so startup waits on
             // this query.
+            try
+            {
             using (SqlConnection currentConn = new SqlConnection(DBConnection.ConnectionString))
             {
 
@@ -50,6 +52,12 @@ namespace NewTeacher
                     currentConn.Close();
 
                 }
+            }
+            }
+            catch (Exception)
+            {
+                // An unreachable server is no other version: the splash screen tells of the connection.
+                serverCurrentVersion = currentVersion;
             }
             // Exact string comparison: "1.0" and "1.0.0" count as different versions.
             if (currentVersion == serverCurrentVersion)

@@ -36,6 +36,8 @@ namespace NewTeacher
                     string strPassword = "";
                     string strOnline = "";
 
+                    try
+                    {
                     using (SqlConnection connection = new SqlConnection(DBConnection.ConnectionString))
                     {
                         if (connection.State == System.Data.ConnectionState.Closed)
@@ -64,6 +66,12 @@ namespace NewTeacher
                             connection.Close();
                         }
 
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("خطأ", "من فضلك تأكد من الاتصال", "ok");
+                        return;
                     }
 
                     if (intsessionId > 0)

@@ -153,7 +153,7 @@ namespace NewTeacher.FStudent
                             }
                             sqldr4.Close();
 
-                            SqlCommand cmd5 = new SqlCommand(@"Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@ServerStudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ServerVideoExamID " + "AND QuestionTextType='question'", McCon);
+                            SqlCommand cmd5 = new SqlCommand(@"Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@ServerStudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ServerVideoExamID " + "AND QuestionTextType='question'", McCon);
                             cmd5.Parameters.AddWithValue("@ServerStudentID", GlobalID.ToString());
                             cmd5.Parameters.AddWithValue("@ServerVideoExamID", GlobalVedioExamID.ToString());
                             SqlDataReader sqldr5 = cmd5.ExecuteReader();
@@ -180,6 +180,7 @@ namespace NewTeacher.FStudent
             }
             catch (Exception)
             {
+                BtnExam.IsEnabled = true;
                 await DisplayAlert("خطأ", "خطأ فى الاتصال", "ok");
             }
         }
@@ -209,12 +210,15 @@ namespace NewTeacher.FStudent
             }
             catch (Exception)
             {
+                BtnViewVedio.IsEnabled = true;
                 await DisplayAlert("خطأ", "خطأ فى الاتصال", "ok");
             }
         }
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
+            try
+            {
             BtnVedioFile.IsEnabled = false;
             DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
             DependencyService.Get<ILodingPageService>().ShowLoadingPage();
@@ -222,6 +226,12 @@ namespace NewTeacher.FStudent
             DependencyService.Get<ILodingPageService>().HideLoadingPage();
             await Navigation.PushAsync(new FrmDocumentVedio(GlobalID,Globalvedionam,GlobalVedioID));
             BtnVedioFile.IsEnabled = true;
+            }
+            catch (Exception)
+            {
+                BtnVedioFile.IsEnabled = true;
+                await DisplayAlert("خطأ", "خطأ فى الاتصال", "ok");
+            }
         }
     }
 }

@@ -41,6 +41,8 @@ namespace NewTeacher.FStudent
 
             if (hour == 0 && mins == 0 && counter == 0)
             {
+                try
+                {
                 int ExamModel1 = 0, Correct = 0, Uncorrect = 0, Nnanswer = 0, Correct2 = 0, Uncorrect2 = 0, Neutral = 0;
 
                 string answer = "codeprint";
@@ -189,7 +191,7 @@ namespace NewTeacher.FStudent
                         }
                         reader3.Close();
 
-                        SqlCommand countUncorrect2 = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND QuestionTextType='question'", myconn);
+                        SqlCommand countUncorrect2 = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND QuestionTextType='question'", myconn);
                         countUncorrect2.Parameters.AddWithValue("@StudentID", GlobalID);
                         countUncorrect2.Parameters.AddWithValue("@ExamID", GlobalVedioID);
                         SqlDataReader reader4 = countUncorrect2.ExecuteReader();
@@ -335,7 +337,7 @@ namespace NewTeacher.FStudent
                         }
                         reader3.Close();
 
-                        SqlCommand countUncorrect2 = new SqlCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID AND QuestionTextType='question'", myconn);
+                        SqlCommand countUncorrect2 = new SqlCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID AND QuestionTextType='question'", myconn);
                         countUncorrect2.Parameters.AddWithValue("@StudentID", GlobalID);
                         countUncorrect2.Parameters.AddWithValue("@ExamID", GlobalVedioID);
                         SqlDataReader reader4 = countUncorrect2.ExecuteReader();
@@ -360,6 +362,11 @@ namespace NewTeacher.FStudent
                         App.Current.MainPage.Navigation.PopAsync();
                         App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(ExamModel1, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان الحصة", VediwoID, Globalvedionam, GlobalVedioLink));
                     }
+                }
+                }
+                catch (Exception)
+                {
+                    DisplayAlert("خطأ", "من فضلك تأكد من الاتصال", "ok");
                 }
                 return false;
             }

@@ -120,7 +120,7 @@ namespace NewTeacher.FStudent
                                     WronQus = (int.Parse((rdd14.GetValue(0).ToString())));
                                 }
                                 rdd14.Close();
-                                SqlDataReader rdd15 = CreateExamCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)" + "AND StudentAnswer!='codeprint'" + " AND ServerStudentID=@StudentID" + " AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID" + " AND QuestionTextType='question'", ConnectionOpen8).ExecuteReader();
+                                SqlDataReader rdd15 = CreateExamCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)" + "AND StudentAnswer!='codeprint'" + " AND ServerStudentID=@StudentID" + " AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID" + " AND QuestionTextType='question'", ConnectionOpen8).ExecuteReader();
                                 while ((rdd15.Read()))
                                 {
                                     QusCorrect = (int.Parse((rdd15.GetValue(0).ToString())));
@@ -193,7 +193,7 @@ namespace NewTeacher.FStudent
 
                                 }
                                 rdd23.Close();
-                                SqlDataReader rdd24 = CreateExamCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)" + "AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID" + " AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID" + " AND QuestionTextType='question'", ConnectionOpen16).ExecuteReader();
+                                SqlDataReader rdd24 = CreateExamCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)" + "AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID" + " AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID" + " AND QuestionTextType='question'", ConnectionOpen16).ExecuteReader();
                                 while ((rdd24.Read()))
                                 {
                                     QusCorrect = (int.Parse((rdd24.GetValue(0).ToString())));

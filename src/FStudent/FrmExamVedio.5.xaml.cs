@@ -79,7 +79,7 @@ namespace NewTeacher.FStudent
                                     //======================================================================
                                     TxtAnswer.Text = "";
                                     int t = 0;
-                                    SqlDataReader reg_child = new SqlCommand("Select ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID='" + GlobalVedioID.ToString() + "' AND ServerMonthExamQuestionID<'" + QustionID.ToString() + "' AND ServerMonthExamQuestionVisible='yes'", conn).ExecuteReader();
+                                    SqlDataReader reg_child = new SqlCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID='" + GlobalVedioID.ToString() + "' AND ServerMonthExamQuestionID<'" + QustionID.ToString() + "' AND ServerMonthExamQuestionVisible='yes' order by ServerMonthExamQuestionID desc", conn).ExecuteReader();
                                     while (reg_child.Read())
                                     {
                                         Chk3.IsVisible = Chk4.IsVisible = true;
@@ -228,7 +228,7 @@ namespace NewTeacher.FStudent
                                     //======================================================================
                                     TxtAnswer.Text = "";
                                     int t = 0;
-                                    SqlDataReader reg_child = new SqlCommand("Select ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID='" + GlobalVedioID.ToString() + "' AND ServerVideoExamQuestionID<'" + QustionID.ToString() + "' AND VideoExamQuestionVisible='yes'", conn).ExecuteReader();
+                                    SqlDataReader reg_child = new SqlCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID='" + GlobalVedioID.ToString() + "' AND ServerVideoExamQuestionID<'" + QustionID.ToString() + "' AND VideoExamQuestionVisible='yes' order by ServerVideoExamQuestionID desc", conn).ExecuteReader();
                                     while (reg_child.Read())
                                     {
                                         Chk3.IsVisible = Chk4.IsVisible = true;

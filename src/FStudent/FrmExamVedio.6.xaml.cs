@@ -105,7 +105,7 @@ namespace NewTeacher.FStudent
                                 }
 
                                 var JJ = 0;
-                                SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID=@ExamID AND ServerMonthExamQuestionID>@QuestionID AND ServerMonthExamQuestionVisible='yes'", Con).ExecuteReader();
+                                SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID=@ExamID AND ServerMonthExamQuestionID>@QuestionID AND ServerMonthExamQuestionVisible='yes' order by ServerMonthExamQuestionID", Con).ExecuteReader();
                                 while (ExamData.Read())
                                 {
                                     Chk3.IsVisible = Chk4.IsVisible = true;
@@ -259,7 +259,7 @@ namespace NewTeacher.FStudent
                                 }
 
                                 var JJ = 0;
-                                SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID=@ExamID AND ServerVideoExamQuestionID>@QuestionID AND VideoExamQuestionVisible='yes'", Con).ExecuteReader();
+                                SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID=@ExamID AND ServerVideoExamQuestionID>@QuestionID AND VideoExamQuestionVisible='yes' order by ServerVideoExamQuestionID", Con).ExecuteReader();
                                 while (ExamData.Read())
                                 {
                                     Chk3.IsVisible = Chk4.IsVisible = true;

@@ -90,6 +90,7 @@ namespace NewTeacher.FStudent
                 counter = sec;
                 Device.StartTimer(new TimeSpan(0, 0, 1), () =>
                 {
+                    if (isTimerCancel == 1) { return false; }
                     {
                         counter--;
                         if (counter == 0)
@@ -97,13 +98,13 @@ namespace NewTeacher.FStudent
                             mins--;
                             if (mins == 0)
                             {
-                                hour--;
                                 if (hour == 0)
                                 {
                                     DisplayAlert("Over", "انتهت المحاولة", "ok");
                                 }
                                 else
                                 {
+                                    hour--;
                                     mins = 59;
                                     counter = 59;
                                         lblStopwatch.Text = hour + ":" + mins + ":" + counter;
@@ -153,7 +154,7 @@ namespace NewTeacher.FStudent
                         if (conn.State == System.Data.ConnectionState.Closed)
                         {
                             conn.Open();
-                            SqlDataReader reader = new SqlCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID='" + GlobalVedioID.ToString() + "' AND ServerMonthExamQuestionVisible='yes'", conn).ExecuteReader();
+                            SqlDataReader reader = new SqlCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID='" + GlobalVedioID.ToString() + "' AND ServerMonthExamQuestionVisible='yes' order by ServerMonthExamQuestionID", conn).ExecuteReader();
                             while (reader.Read())
                             {
                                 QustionID = int.Parse(reader.GetValue(0).ToString());
@@ -203,7 +204,7 @@ namespace NewTeacher.FStudent
                         if (conn.State == System.Data.ConnectionState.Closed)
                         {
                             conn.Open();
-                            SqlDataReader reader = new SqlCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID='" + GlobalVedioID.ToString() + "' AND VideoExamQuestionVisible='yes'", conn).ExecuteReader();
+                            SqlDataReader reader = new SqlCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID='" + GlobalVedioID.ToString() + "' AND VideoExamQuestionVisible='yes' order by ServerVideoExamQuestionID", conn).ExecuteReader();
                             while (reader.Read())
                             {
                                 QustionID = int.Parse(reader.GetValue(0).ToString());

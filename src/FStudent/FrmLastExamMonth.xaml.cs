@@ -160,9 +160,8 @@ namespace NewTeacher.FStudent
                         q2.Close();
 
                         // A written answer is wrong only if it matches none of the four accepted
-                        // answers; a NULL in any of them makes the comparison unknown, so that row
-                        // is not counted.
-                        SqlCommand cmd3 = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (Answer1!=StudentAnswer and Answer2!=StudentAnswer and Answer3!=StudentAnswer and Answer4!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND QuestionTextType='question'", myConnection);
+                        // answers; an empty (NULL) accepted answer matches nothing.
+                        SqlCommand cmd3 = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (COALESCE(Answer1,'')!=StudentAnswer and COALESCE(Answer2,'')!=StudentAnswer and COALESCE(Answer3,'')!=StudentAnswer and COALESCE(Answer4,'')!=StudentAnswer)AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND QuestionTextType='question'", myConnection);
                         cmd3.Parameters.AddWithValue("@StudentID", GlobalID.ToString());
                         cmd3.Parameters.AddWithValue("@ExamID", ID.ToString());
                         SqlDataReader q3 = cmd3.ExecuteReader();
@@ -199,6 +198,7 @@ namespace NewTeacher.FStudent
             catch (Exception)
             {
                 lstLatExamMonth.SelectedItem = null;
+                if (e.SelectedItem != null) await DisplayAlert("خطأ", "من فضلك تأكد من البيانات", "ok");
             }
 
         }

@@ -26,9 +26,8 @@ namespace NewTeacher.FStudent
                 if (conn.State == System.Data.ConnectionState.Closed)
                 {
                     conn.Open();
-                    // Every returned row has the same ServerPartVideoID, so this ORDER BY leaves
-                    // the lesson order up to the database.
-                    var Command = new System.Data.SqlClient.SqlCommand("Select ServerLessonID,ServerPartVideoID,LessonName,LessonVisible From TblServerLesson where LessonVisible = 'yes' and ServerPartVideoID=@PartID" + " ORDER BY ServerPartVideoID DESC", conn);
+                    // Newest lesson first.
+                    var Command = new System.Data.SqlClient.SqlCommand("Select ServerLessonID,ServerPartVideoID,LessonName,LessonVisible From TblServerLesson where LessonVisible = 'yes' and ServerPartVideoID=@PartID" + " ORDER BY ServerLessonID DESC", conn);
                     Command.Parameters.AddWithValue("@PartID", GlobalPartID.ToString());
                     var Reader = Command.ExecuteReader();
                     while (Reader.Read())

@@ -110,8 +110,8 @@ namespace NewTeacher.FStudent
                 DependencyService.Get<ILodingPageService>().HideLoadingPage();
                 // The current top page is popped before the exam page is pushed. This replaces the
                 // page on the stack rather than stacking on top of it.
-                Application.Current.MainPage.Navigation.PopAsync();
-                await Navigation.PushAsync(new FrmStartExamVedio(GlobalID, examname, examid, "امتحان شهرى"));
+                await Application.Current.MainPage.Navigation.PopAsync();
+                await Application.Current.MainPage.Navigation.PushAsync(new FrmStartExamVedio(GlobalID, examname, examid, "امتحان شهرى"));
 
                 // Clearing the selection lets the same exam be picked again. It also raises this
                 // handler with a null item; the cast then throws and the catch absorbs it.

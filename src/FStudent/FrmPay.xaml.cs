@@ -81,7 +81,7 @@ namespace NewTeacher.FStudent
 
 		async void BtnLogin_Clicked(System.Object sender, System.EventArgs e)
         {
-			if (TxtFawry.Text == null && TxtLibrary.Text == null && TxtVodafon.Text == null)
+			if (string.IsNullOrWhiteSpace(TxtFawry.Text) && string.IsNullOrWhiteSpace(TxtLibrary.Text) && string.IsNullOrWhiteSpace(TxtVodafon.Text))
 			{
 				await DisplayAlert("خطأ", " برجاء تسجيل البيانات اولا", "ok");
 			}

@@ -45,7 +45,7 @@ namespace NewTeacher.FStudent
                                 SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark
                                                           ,VideoExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion
-where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes'", con);
+where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' order by ServerVideoExamQuestionID", con);
                                 cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                                 SqlDataReader dr = cmd.ExecuteReader();
                                 while (dr.Read())
@@ -184,7 +184,7 @@ where ServerStudentID=@StudentID AND ServerVideoExamID=@LessonID AND ServerVideo
                                 SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark
                                                           ,ServerMonthExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion
-where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes'", con);
+where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' order by ServerMonthExamQuestionID", con);
                                 cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                                 SqlDataReader dr = cmd.ExecuteReader();
                                 while (dr.Read())
@@ -423,10 +423,10 @@ AND ServerStudentID=@StudentID order by ServerAnswerBankID", con);
                         {
                             com.Open();
                             int check3 = 0;
-                            SqlCommand cmd = new SqlCommand(@"Select ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage
+                            SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark
                                                           ,VideoExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion
-where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerVideoExamQuestionID<@QuestionID", com);
+where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerVideoExamQuestionID<@QuestionID order by ServerVideoExamQuestionID desc", com);
                             cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                             cmd.Parameters.AddWithValue("@QuestionID", QustionID.ToString());
                             SqlDataReader dr = cmd.ExecuteReader();
@@ -586,10 +586,10 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerV
                         {
                             com.Open();
                             int check3 = 0;
-                            SqlCommand cmd = new SqlCommand(@"Select ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage
+                            SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark
                                                           ,ServerMonthExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion
-where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND ServerMonthExamQuestionID<@QuestionID", com);
+where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND ServerMonthExamQuestionID<@QuestionID order by ServerMonthExamQuestionID desc", com);
                             cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                             cmd.Parameters.AddWithValue("@QuestionID", QustionID.ToString());
                             SqlDataReader dr = cmd.ExecuteReader();
@@ -863,7 +863,7 @@ AND ServerAnswerBankID<@QuestionID AND ServerStudentID=@StudentID order by Serve
                             SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark
                                                           ,VideoExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion
-where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerVideoExamQuestionID>@QuestionID", com);
+where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerVideoExamQuestionID>@QuestionID order by ServerVideoExamQuestionID", com);
                             cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                             cmd.Parameters.AddWithValue("@QuestionID", QustionID.ToString());
                             SqlDataReader dr = cmd.ExecuteReader();
@@ -1026,7 +1026,7 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerV
                             SqlCommand cmd = new SqlCommand(@"Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage
                                                           ,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark
                                                           ,ServerMonthExamQuestionVisible,AnswerRight,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion
-where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND ServerMonthExamQuestionID>@QuestionID", com);
+where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND ServerMonthExamQuestionID>@QuestionID order by ServerMonthExamQuestionID", com);
                             cmd.Parameters.AddWithValue("@LessonID", GlobalLissonID.ToString());
                             cmd.Parameters.AddWithValue("@QuestionID", QustionID.ToString());
                             SqlDataReader dr = cmd.ExecuteReader();

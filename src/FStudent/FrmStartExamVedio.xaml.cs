@@ -178,6 +178,7 @@ namespace NewTeacher.FStudent
             }
             catch (Exception)
             {
+                BtnStart.IsEnabled = true;
                 await DisplayAlert("خطأ", "خطأ فى الاتصال", "ok");
                 return;
             }

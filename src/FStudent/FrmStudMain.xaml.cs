@@ -142,6 +142,10 @@ namespace NewTeacher.FStudent
 
         protected void T_elp(object sender, ElapsedEventArgs e)
         {
+            // The timer ticks on a pool thread: the count is read there and the page is changed on the main thread.
+            string count = ChekServerNotifi.count.ToString();
+            Device.BeginInvokeOnMainThread(() =>
+            {
              chekActive();
                 // Position cycles 1, 2, 0, giving one full pass of the three slides every 10.5 s.
                 SlidePosition++;
@@ -161,7 +165,21 @@ namespace NewTeacher.FStudent
                 carouselView.Position = SlidePosition;
             carouselAlert.Position = SlidePositionAlert;
             // Picks up whatever value ChekServerNotifi.count holds at this tick.
-            lblCount.Text = ChekServerNotifi.count.ToString();
+            lblCount.Text = count;
+            });
+        }
+
+        // The timer runs only while the page is shown.
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            tim.Start();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            tim.Stop();
         }
 
      

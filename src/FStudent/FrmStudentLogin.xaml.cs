@@ -56,7 +56,7 @@ namespace NewTeacher.FStudent
                     {
                         scon.Open();
                         var com = new SqlCommand("Select ServerStudentID,StudentUserName,StudentEmail,StudentPhone,StudentVisible,ServerStageID,StudentPassword,Connected,Active,StudentOnline,StudentLocal From TblServerStudent where (StudentUserName=@User or StudentEmail=@User or StudentPhone=@User) and StudentVisible='yes'", scon);
-                        com.Parameters.AddWithValue("@User", TxtUser.Text.Trim());
+                        com.Parameters.AddWithValue("@User", TxtUser.Text?.Trim() ?? "");
                         var dr = com.ExecuteReader();
                         while (dr.Read())
                         {

@@ -165,7 +165,7 @@ namespace NewTeacher.FStudent
                                     }
                                     else if (sta == "new")
                                     {
-                                        SqlCommand command = new SqlCommand("insert Into TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish,ServerQuestionDate)values('" + GlobalID.ToString() + "','" + QustionID.ToString() + "',@StudentAnswer,'yes',@QustionDate)", con);
+                                        SqlCommand command = new SqlCommand("insert Into TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish,ServerQuestionDate)values('" + GlobalID.ToString() + "','" + QustionID.ToString() + "',@StudentAnswer,'no',@QustionDate)", con);
                                         command.Parameters.AddWithValue("@StudentAnswer", Answer ?? "");
                                         command.Parameters.Add("@QustionDate", System.Data.SqlDbType.DateTime);
                                         command.Parameters["@QustionDate"].Value = DateTime.Now;
@@ -321,9 +321,13 @@ namespace NewTeacher.FStudent
                         {
                             con.Open();
                             Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
-                            var reader = new SqlCommand("Select Top 1 ServerQuestionID,ServerLessonID,QuestionType,QuestionText,QuestionImage,Answer1,Answer2,Answer3,Answer4,QuestionVisible,Fenish,ServerLevelID,AnswerRight From VWStudentAnswer where QuestionVisible='yes' AND ServerLessonID='" + GlobalLissonID.ToString() + "' AND QuestionType='bank' AND ServerQuestionID<'" + QustionID.ToString() + "' AND Fenish='no' AND ServerLevelID='" + GlobalLevelID.ToString()+"' order by ServerQuestionID desc", con).ExecuteReader();
+                            var previous = new SqlCommand("Select Top 1 ServerQuestionID,ServerLessonID,QuestionType,QuestionText,QuestionImage,Answer1,Answer2,Answer3,Answer4,QuestionVisible,Fenish,ServerLevelID,AnswerRight From VWStudentAnswer where QuestionVisible='yes' AND ServerLessonID='" + GlobalLissonID.ToString() + "' AND QuestionType='bank' AND ServerQuestionID<'" + QustionID.ToString() + "' AND Fenish='no' AND ServerLevelID='" + GlobalLevelID.ToString()+"' AND ServerStudentID=@StudentID order by ServerQuestionID desc", con);
+                            previous.Parameters.AddWithValue("@StudentID", GlobalID);
+                            var reader = previous.ExecuteReader();
                             while (reader.Read())
                             {
+                                Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
+                                Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
                                 Answer = reader.GetValue(12).ToString();
                                 image = reader.GetValue(4).ToString();
                                 QustionID = int.Parse(reader.GetValue(0).ToString());
@@ -424,7 +428,7 @@ namespace NewTeacher.FStudent
                         if (con.State == System.Data.ConnectionState.Closed)
                         {
                             con.Open();
-                            SqlCommand command = new SqlCommand("insert Into TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish)values('" + GlobalID.ToString() + "','" + QustionID.ToString() + "',N'" + CodePrint + "','yes')", con);
+                            SqlCommand command = new SqlCommand("insert Into TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish)values('" + GlobalID.ToString() + "','" + QustionID.ToString() + "',N'" + CodePrint + "','no')", con);
                             command.ExecuteNonQuery();
 
                             Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
@@ -501,7 +505,7 @@ namespace NewTeacher.FStudent
                             //AnswerWrong
 
 
-                            SqlDataReader reader2 = new SqlCommand("Select Count(ServerQuestionID) From VWStudentAnswer where AnswerRight!=StudentAnswer AND ServerStudentID='" + GlobalID.ToString() + "' AND QuestionType='bank' AND QuestionVisible='yes' AND ServerLessonID='" + GlobalLissonID.ToString() + "' AND Fenish='no' ", con).ExecuteReader();
+                            SqlDataReader reader2 = new SqlCommand("Select Count(ServerQuestionID) From VWStudentAnswer where AnswerRight!=StudentAnswer AND StudentAnswer!='codeprint' AND ServerStudentID='" + GlobalID.ToString() + "' AND QuestionType='bank' AND QuestionVisible='yes' AND ServerLessonID='" + GlobalLissonID.ToString() + "' AND Fenish='no' ", con).ExecuteReader();
                             while (reader2.Read())
                             {
                                 wrongcount = int.Parse(reader2.GetValue(0).ToString());

@@ -111,8 +111,9 @@ namespace NewTeacher.FStudent
                             // the name.
                             if (StageID > 0)
                             {
-                                SqlCommand cmd1 = new SqlCommand("Select ServerStageID ,GroupName,GroupVisible From TblServerGroupID where ServerStageID=@ServerStageID and GroupVisible=@GroupVisible", cn);
+                                SqlCommand cmd1 = new SqlCommand("Select ServerStageID ,GroupName,GroupVisible From TblServerGroupID where ServerStageID=@ServerStageID and GroupVisible=@GroupVisible and CenterID=@CenterID", cn);
                                 cmd1.Parameters.AddWithValue("@ServerStageID", StageID.ToString());
+                                cmd1.Parameters.AddWithValue("@CenterID", CenterID.ToString());
                                 cmd1.Parameters.AddWithValue("@GroupVisible", type ?? string.Empty);
                                 SqlDataReader reader1 = cmd1.ExecuteReader();
                                 while (reader1.Read())

@@ -36,6 +36,11 @@ namespace NewTeacher.FStudent
                 await DisplayAlert("خطأ", " من فضلك تأكد من تسجيل اسمك رباعى", "ok");
                 return;
             }
+            if (TxtConfirm.Text.Trim() != TxtPassword.Text.Trim())
+            {
+                await DisplayAlert("خطأ", "الرقم السرى غير متطابق", "ok");
+                return;
+            }
             if (!CrossConnectivity.Current.IsConnected)
             {
                 await DisplayAlert("خطأ", "الهاتف غير متصل", "ok");
@@ -50,6 +55,7 @@ namespace NewTeacher.FStudent
                 string active = "";
                 string studentLocal = "";
                 string studentOnline = "";
+                string password = "";
                 DateTime today = DateTime.Now.Date;
                 DateTime dateStart = DateTime.Now.Date;
                 DateTime dateEnd = DateTime.Now.Date;
@@ -64,7 +70,7 @@ namespace NewTeacher.FStudent
                     if (con.State == ConnectionState.Closed)
                     {
                         con.Open();
-                        SqlCommand findCommand = new SqlCommand("Select ServerStudentID,StudentUserName ,StudentEmail,StudentPhone,StudentVisible,Connected,Active,StudentOnline,StudentLocal From TblServerStudent where StudentUserName=@UserName or StudentEmail=@Email or StudentPhone=@Phone", con);
+                        SqlCommand findCommand = new SqlCommand("Select ServerStudentID,StudentUserName ,StudentEmail,StudentPhone,StudentVisible,Connected,Active,StudentOnline,StudentLocal,StudentPassword From TblServerStudent where StudentUserName=@UserName or StudentEmail=@Email or StudentPhone=@Phone", con);
                         findCommand.Parameters.AddWithValue("@UserName", TxtUserName.Text.Trim());
                         findCommand.Parameters.AddWithValue("@Email", TxtEmail.Text.Trim());
                         findCommand.Parameters.AddWithValue("@Phone", TxtPhon.Text.Trim());
@@ -79,6 +85,7 @@ namespace NewTeacher.FStudent
                                 active = findReader.GetValue(6).ToString();
                                 studentLocal = findReader.GetValue(8).ToString();
                                 studentOnline = findReader.GetValue(7).ToString();
+                                password = findReader.GetValue(9).ToString();
                             }
                         }
 
@@ -190,6 +197,11 @@ namespace NewTeacher.FStudent
 
                 if (serverStudentId > 0)
                 {
+                    if (password != TxtPassword.Text.Trim())
+                    {
+                        await DisplayAlert("خطأ", "تأكد من الرقم السرى", "ok");
+                        return;
+                    }
                     if (connected == "yes")
                     {
                         await DisplayAlert("خطأ", "برجاء التواصل معنا لاعادة التفعيل", "ok");

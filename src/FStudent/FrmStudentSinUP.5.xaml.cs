@@ -37,6 +37,7 @@ namespace NewTeacher.FStudent
                             cn.Close();
                         }
                     }
+                    LloadGroub();
                 }
             }
             catch (Exception) { await DisplayAlert("خطأ", "من فضلك تأكد من البيانات", "ok"); }

@@ -44,7 +44,7 @@ namespace NewTeacher.FStudent
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("خطأ", "من فضلك تأكد من الاتصال", "ok");
             }
 
 
@@ -88,8 +88,9 @@ namespace NewTeacher.FStudent
 
                        
 
-                        SqlCommand CmdCmbGroup = new SqlCommand("Select ServerGroupID,GroupName,GroupVisible from TblServerGroupID where  StageID=@StageID and GroupVisible=@type", Con);
+                        SqlCommand CmdCmbGroup = new SqlCommand("Select ServerGroupID,GroupName,GroupVisible from TblServerGroupID where  StageID=@StageID and GroupVisible=@type and CenterID=@CenterID", Con);
                         CmdCmbGroup.Parameters.AddWithValue("@StageID", StageID);
+                        CmdCmbGroup.Parameters.AddWithValue("@CenterID", CenterID);
                         CmdCmbGroup.Parameters.AddWithValue("@type", type);
                         SqlDataReader DRCmbGroup = CmdCmbGroup.ExecuteReader();
                         while (DRCmbGroup.Read())
@@ -101,7 +102,7 @@ namespace NewTeacher.FStudent
                 }
                 catch (Exception ex)
                 {
-
+                    await DisplayAlert("خطأ", "من فضلك تأكد من الاتصال", "ok");
 
                 }
             }
@@ -127,8 +128,10 @@ namespace NewTeacher.FStudent
                     {
                         if (Con.State == System.Data.ConnectionState.Closed)
                             Con.Open();
-                        SqlCommand CmdGrubID = new SqlCommand("Select ServerGroupID ,GroupName,GroupVisible,ServerGroupCount From TblServerGroupID where GroupName=@GroupName and GroupVisible=@type", Con);
+                        SqlCommand CmdGrubID = new SqlCommand("Select ServerGroupID ,GroupName,GroupVisible,ServerGroupCount From TblServerGroupID where GroupName=@GroupName and GroupVisible=@type and ServerStageID=@StageID and CenterID=@CenterID", Con);
                         CmdGrubID.Parameters.AddWithValue("@GroupName", GRubN);
+                        CmdGrubID.Parameters.AddWithValue("@StageID", StageID);
+                        CmdGrubID.Parameters.AddWithValue("@CenterID", CenterID);
                         CmdGrubID.Parameters.AddWithValue("@type", type);
                         SqlDataReader DRGrubID = CmdGrubID.ExecuteReader();
                         while (DRGrubID.Read())
@@ -249,12 +252,12 @@ namespace NewTeacher.FStudent
                     TxtConfirm.Text = null;
                     return;
                 }
-                if (TxtConfirm.Text.Trim() != TxtPassword.Text.Trim())
+                if (TxtConfirm.Text?.Trim() != TxtPassword.Text.Trim())
                 {
                     lblAlert.Text = "الرقم السرى غير متطابق";
                    
                 }
-                if (TxtConfirm.Text.Trim()==null)
+                if (string.IsNullOrEmpty(TxtConfirm.Text?.Trim()))
                 {
                     lblAlert.Text = null;
                 }
@@ -350,7 +353,7 @@ namespace NewTeacher.FStudent
                 }
                 catch (Exception )
                 {
-
+                    await DisplayAlert("خطأ", "من فضلك تأكد من البيانات", "ok");
                 }
             }
             else

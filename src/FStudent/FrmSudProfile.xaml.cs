@@ -234,6 +234,10 @@ namespace NewTeacher.FStudent
                     {
                         await DisplayAlert("خطأ", " من فضلك تأكد من تسجيل اسمك رباعى", "ok");
                     }
+                    else if (TxtConfirm.Text.Trim() != TxtPassword.Text.Trim())
+                    {
+                        await DisplayAlert("خطأ", "الرقم السرى غير متطابق", "ok");
+                    }
                     else
                     {
                         bool answer = await DisplayAlert("سؤال", "هل تريد حفظ التعديل", "نعم", "لا");
@@ -295,8 +299,8 @@ namespace NewTeacher.FStudent
             try
             {
                 if (TxtPassword.Text?.Trim() == null) { TxtConfirm.Text = null; }
-                else { if (TxtConfirm.Text.Trim() != TxtPassword.Text.Trim()) { lblAlert.Text = "الرقم السرى غير متطابق"; } }
-                if (TxtConfirm.Text.Trim() == null) { lblAlert.Text = null; }
+                else { if (TxtConfirm.Text?.Trim() != TxtPassword.Text.Trim()) { lblAlert.Text = "الرقم السرى غير متطابق"; } }
+                if (string.IsNullOrEmpty(TxtConfirm.Text?.Trim())) { lblAlert.Text = null; }
             }
             catch (Exception)
             {

@@ -138,6 +138,7 @@ namespace NewTeacher.FStudent
             }
             catch (Exception ex)
             {
+                IsRefrishing = false;
                 await DisplayAlert("خطأ", "من فضلك تأكد من البيانات" + ex, "ok");
             }
         }
@@ -217,6 +218,7 @@ namespace NewTeacher.FStudent
 
         async private void lstStudentnotifi_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null) { return; }
             CommentVedio record = (CommentVedio)e.SelectedItem;
             int comid = Convert.ToInt32(record.ServerVideoCommentID);
 

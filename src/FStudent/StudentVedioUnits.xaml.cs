@@ -81,8 +81,7 @@ namespace NewTeacher.FStudent
 						drStaff.Close();
 						// The online and local flags are compared as the exact strings "yes" and
 						// "no"; any other value, including null or different casing, matches no
-						// branch and leaves only the general videos, which are then never assigned
-						// to the list.
+						// branch and leaves only the general videos, assigned to the list below.
 						if(GlobalOnlin== "yes" && Globallocal == "no") 
 						{
 							// Monthly online videos are filtered by the student ID as well as the
@@ -197,6 +196,7 @@ namespace NewTeacher.FStudent
                             cnn.Close();
 							lstStudentPartVedios.ItemsSource = dbVedios;
 						}
+						lstStudentPartVedios.ItemsSource = dbVedios;
 
                     }
 				}

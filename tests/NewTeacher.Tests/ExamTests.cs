@@ -160,6 +160,30 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
+        public void J13_CountdownEndingWithoutServer_GivesConnectionAlert()
+        {
+            OpenLessonExamRules();
+            Student.Sql("UPDATE TblServerVideoExam SET ExamTime=@T", ("@T", 1));
+            Phone.Tap("BtnStart");
+            Student.ServerDown();
+            Phone.Wait(60);
+            Assert.Contains("alert: خطأ: من فضلك تأكد من الاتصال", Phone.Screen);
+            Assert.IsType<FStudent.FrmExamVedio>(Phone.Page);
+        }
+
+        [Fact]
+        public void J14_PastExam_WrongWrittenAnswerCountsWrongWhenAnAcceptedAnswerIsEmpty()
+        {
+            Student.LogIn();
+            Student.Sql("UPDATE TblQuestion SET Answer4=NULL WHERE ServerQuestionID=@Q", ("@Q", 6));
+            Student.Sql("UPDATE TblServerMonthExamAnswer SET StudentAnswer=@A WHERE ServerMonthExamAnswerID=@ID", ("@A", "الميتوكوندريا"), ("@ID", 3));
+            Phone.Tab(2);
+            Phone.Tap("BtnLast");
+            Phone.Select("lstLatExamMonth", 0);
+            Counts("3", "1", "2", "0");
+        }
+
+        [Fact]
         public void J14_LocalStudent_GetsLocalExams()
         {
             Student.Start();

@@ -72,5 +72,15 @@ namespace NewTeacher.Tests
             Phone.Select("lstStudentDocumentVedios", 1);
             Assert.Contains("open http://localhost/Files/summary2.pdf", Phone.Screen);
         }
+
+        [Fact]
+        public void J12_FilesWithoutServerGiveConnectionAlert()
+        {
+            OpenVideo(1);
+            Student.ServerDown();
+            Phone.Tap("BtnVedioFile");
+            Assert.Contains("alert: خطأ: خطأ فى الاتصال", Phone.Screen);
+            Assert.Contains("button BtnVedioFile: صــور وملفــات\n", Phone.Screen);
+        }
     }
 }

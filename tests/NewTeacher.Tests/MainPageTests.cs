@@ -71,6 +71,12 @@ namespace NewTeacher.Tests
             Phone.Tap("BtnLogin");
             Assert.Contains("alert: خطأ:  برجاء تسجيل البيانات اولا", Phone.Screen);
             Assert.Equal("0", Student.Sql("SELECT Count(*) FROM TblServerPayNotification"));
+            // After a notice is sent the fields are empty again.
+            Phone.Type("TxtVodafon", "01055555555");
+            Phone.Tap("BtnLogin");
+            Phone.Tap("BtnLogin");
+            Assert.Contains("alert: خطأ:  برجاء تسجيل البيانات اولا", Phone.Screen);
+            Assert.Equal("1", Student.Sql("SELECT Count(*) FROM TblServerPayNotification"));
         }
 
         [Fact]
@@ -91,7 +97,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J8_ShortNameIsRefused()
+        public void J8_ShortNameOrUnmatchedPasswordIsRefused()
         {
             Student.LogIn();
             Phone.Tap("BtnStudent");
@@ -99,6 +105,12 @@ namespace NewTeacher.Tests
             Phone.Tap("BtnLogin");
             Assert.Contains("alert: خطأ:  من فضلك تأكد من تسجيل اسمك رباعى", Phone.Screen);
             Assert.Equal("احمد محمد علي حسن", Student.Sql("SELECT StudentName FROM TblServerStudent WHERE ServerStudentID=@ID", ("@ID", 1)));
+            Phone.Type("TxtUserName", "احمد محمد علي حسن");
+            Phone.Type("TxtPassword", "999999");
+            Phone.Type("TxtConfirm", "888888");
+            Phone.Tap("BtnLogin");
+            Assert.Contains("alert: خطأ: الرقم السرى غير متطابق", Phone.Screen);
+            Assert.Equal("123456", Student.Sql("SELECT StudentPassword FROM TblServerStudent WHERE ServerStudentID=@ID", ("@ID", 1)));
         }
 
         [Fact]

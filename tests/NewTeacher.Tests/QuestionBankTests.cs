@@ -43,11 +43,22 @@ namespace NewTeacher.Tests
             Phone.Answer(true);
             Assert.Equal("codeprint", Answer(9));
 
+            // Previous walks back through this student's answers only.
+            Student.Sql("INSERT INTO TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish) VALUES(@S,@Q,@A,@F)", ("@S", 2), ("@Q", 7), ("@A", "خلوى"), ("@F", "no"));
+            Phone.Tap("BtnLast");
+            Phone.Answer(true);
+            Assert.Contains("radio Chk2: (x) الفجوة [off]", Phone.Screen);
+            Assert.Equal(Color.Green, Radio("Chk1").TextColor);
+            Phone.Tap("BtnLast");
+            Phone.Answer(true);
+            Assert.Contains("label lblQuestion: العضية المسؤولة عن تصنيع البروتين هى", Phone.Screen);
+
+            // The counts are those of this time's answers.
             Phone.Tap("BtnEnd");
             Phone.Answer(true);
             Assert.IsType<FStudent.FrmStudentResult>(Phone.Page);
-            Assert.Contains("label lblCountTotal: 3", Phone.Screen);
-            Assert.Contains("label lblCountTrue: 1", Phone.Screen);
+            Assert.Contains("label lblCountTotal: 2", Phone.Screen);
+            Assert.Contains("label lblCountTrue: 0", Phone.Screen);
             Assert.Contains("label lblCountFals: 1", Phone.Screen);
             Assert.Contains("label lblCountSkip: 1", Phone.Screen);
         }

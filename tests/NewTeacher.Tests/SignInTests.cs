@@ -11,7 +11,7 @@ namespace NewTeacher.Tests
         const string Inactive = "غير نشط";
 
         // Fills the sign-up page: Cairo, Nasr City, second stage, its first group, then the typed fields.
-        static void SignUp(string name = "محمود سامى عبد الله", string phone = "01098765432")
+        static void SignUp(string name = "محمود سامى عبد الله", string phone = "01098765432", string password = "654321")
         {
             Phone.Pick("CmbGover", 1);
             Phone.Pick("CmbCenter", 1);
@@ -21,8 +21,8 @@ namespace NewTeacher.Tests
             Phone.Type("TxtEmail", "mahmoud@example.com");
             Phone.Type("TxtPhon", phone);
             Phone.Type("TxtFatherPhon", "01198765432");
-            Phone.Type("TxtPassword", "654321");
-            Phone.Type("TxtConfirm", "654321");
+            Phone.Type("TxtPassword", password);
+            Phone.Type("TxtConfirm", password);
             Phone.Tap("BtnLogin");
         }
 
@@ -80,11 +80,15 @@ namespace NewTeacher.Tests
         public void J4_SignUpMakesAnInactiveStudentAndOpensTheLockedMainPage()
         {
             Student.Start();
+            // A group of the same name and stage at another centre.
+            Student.Sql("INSERT INTO TblServerGroupID VALUES (5, @Name, @Yes, 2, 2, 3, 30)", ("@Name", "مجموعة الأحد 4 م"), ("@Yes", "yes"));
             Phone.Tap("BtnSignUP");
             Phone.Pick("CmbGover", 1);
             Assert.Contains("picker CmbCenter: 0 المعادى | 1 مدينة نصر (chosen: 0 المعادى)", Phone.Screen);
             Phone.Pick("CmbStage", 1);
-            Assert.Contains("picker CmbGroub: 0 مجموعة الأحد 4 م | 1 مجموعة الثلاثاء 6 م (chosen: none)", Phone.Screen);
+            Assert.Contains("picker CmbGroub:  (chosen: none)", Phone.Screen);
+            Phone.Pick("CmbCenter", 1);
+            Assert.Contains("picker CmbGroub: 0 مجموعة الأحد 4 م (chosen: none)", Phone.Screen);
             SignUp();
             Assert.IsType<FStudent.FrmStudMain>(Phone.Page);
             Assert.Contains("label lblUser: مرحبا بك / محمود سامى عبد الله", Phone.Screen);
@@ -106,6 +110,9 @@ namespace NewTeacher.Tests
             App.DataBase.Connection.DeleteAll<TblUser>();
             Phone.Start();
             Phone.Tap("BtnSignUP");
+            SignUp(password: "111111");
+            Assert.Contains("alert: خطأ: تأكد من الرقم السرى", Phone.Screen);
+            Assert.Equal("no", Student.Sql("SELECT Connected FROM TblServerStudent WHERE ServerStudentID=@ID", ("@ID", 2)));
             SignUp();
             Assert.Contains("alert: معلومة: تم تعديل الحساب بنجاح", Phone.Screen);
             Assert.IsType<FStudent.FrmStudMain>(Phone.Page);

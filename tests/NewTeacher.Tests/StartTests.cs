@@ -15,6 +15,16 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
+        public void J1_UnreachableServerStillShowsSplashThenLogin()
+        {
+            Student.Start();
+            Student.ServerDown();
+            Phone.Start();
+            Assert.Contains("== FrmSplachScreen ==", Phone.Screen);
+            Assert.IsType<FStudent.FrmStudentLogin>(Phone.Page);
+        }
+
+        [Fact]
         public void J1_OtherVersionOpensStoreLinkAndNoPage()
         {
             Student.Start("0.9");

@@ -34,6 +34,9 @@ namespace NewTeacher.Tests
             Phone.Tap("BtnLogin");
         }
 
+        // The server can no longer be reached.
+        public static void ServerDown() => DBConnection.ConnectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "no-such-folder", "server.db3");
+
         // The first column of the first row, or null.
         public static string Sql(string sql, params (string Name, object Value)[] parameters)
         {
