@@ -9,7 +9,7 @@ namespace NewTeacher.FStudent
 {
     public partial class FrmExamVedio : ContentPage
     {
-        bool dy()
+        bool CountDown()
         {
             if (isTimerCancel == 1) { return false; }
             Device.BeginInvokeOnMainThread(() =>
@@ -373,7 +373,7 @@ namespace NewTeacher.FStudent
             return true;
         }
 
-        void dz()
+        void TickStopwatch()
         {
             
 

@@ -79,7 +79,7 @@ namespace NewTeacher.FStudent
                 mins = SecondTime - 1;
             }
             counter = Time % 60;
-            Device.StartTimer(new TimeSpan(0, 0, 1), dy);
+            Device.StartTimer(new TimeSpan(0, 0, 1), CountDown);
         }
         public void StartTimer(int h,int m,int sec)
         {

@@ -58,7 +58,7 @@ namespace NewTeacher.FStudent
             tim = new Timer();
           
             tim.Interval = 3500;
-            tim.Elapsed += T_elp;
+            tim.Elapsed += tim_Elapsed;
             tim.Start();
             // Shows the count already held when the page opens; the timer keeps it current
             // afterwards.
@@ -140,7 +140,7 @@ namespace NewTeacher.FStudent
         int SlidePositionAlert=0;
         private string ChkFawry = "yes";
 
-        protected void T_elp(object sender, ElapsedEventArgs e)
+        protected void tim_Elapsed(object sender, ElapsedEventArgs e)
         {
             // The timer ticks on a pool thread: the count is read there and the page is changed on the main thread.
             string count = ChekServerNotifi.count.ToString();

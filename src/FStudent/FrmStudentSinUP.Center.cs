@@ -37,7 +37,7 @@ namespace NewTeacher.FStudent
                             cn.Close();
                         }
                     }
-                    LloadGroub();
+                    LoadGroub();
                 }
             }
             catch (Exception) { await DisplayAlert("خطأ", "من فضلك تأكد من البيانات", "ok"); }

@@ -45,7 +45,7 @@ namespace NewTeacher.FStudent
             CmbCenter.SelectedIndexChanged += OnCmbCenter;
 
             CmbStage = CreatePicker(mainColor);
-            CmbStage.SelectedIndexChanged += (sender, e) => LloadGroub();
+            CmbStage.SelectedIndexChanged += (sender, e) => LoadGroub();
 
             CmbGroub = CreatePicker(mainColor);
             CmbGroub.SelectedIndexChanged += CmbGroub_SelectedIndexChanged;

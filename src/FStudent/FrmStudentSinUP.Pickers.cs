@@ -10,7 +10,7 @@ namespace NewTeacher.FStudent
         /// <summary>
         /// Any failure, not only a network error, ends in the same connection alert.
         /// </summary>
-        private async void LloadGover()
+        private async void LoadGover()
         {
             try
             {
@@ -42,7 +42,7 @@ namespace NewTeacher.FStudent
 
         }
 
-        private async void Lload()
+        private async void LoadStage()
         {
             try
             {
@@ -76,7 +76,7 @@ namespace NewTeacher.FStudent
 
 
 
-        private async void LloadGroub()
+        private async void LoadGroub()
         {
             
             try

@@ -16,8 +16,8 @@ namespace NewTeacher.FStudent
         public FrmStudentSinUP()
         {
             InitializeComponent();
-            LloadGover();
-            Lload();
+            LoadGover();
+            LoadStage();
         }
         async void SelectSGover()
         {

@@ -30,7 +30,7 @@ namespace NewTeacher.FStudent
             {
                 return new Command(() =>
                 {
-                    T_elp();
+                    LoadComments();
                 });
             }
         }
@@ -102,7 +102,7 @@ namespace NewTeacher.FStudent
             }
         }
 
-        async void T_elp()
+        async void LoadComments()
         {
             try
             {
