@@ -52,7 +52,7 @@ namespace NewTeacher.FStudent
                         Ans = Chk4.Text;
 
                     }
-                    if (TxtAnswer.Text == "" == false && TxtAnswer.Text == String.Empty == false && TxtAnswer.Text == null == false)
+                    if (TxtAnswer.Text != "" && TxtAnswer.Text != String.Empty && TxtAnswer.Text != null)
                     {
                         Ans = TxtAnswer.Text;
 
@@ -82,12 +82,12 @@ namespace NewTeacher.FStudent
                             if (Con.State == System.Data.ConnectionState.Closed)
                             {
                                 Con.Open();
-                                SqlDataReader VedioPoint = AnswerCommand("Select  ServerStudentID,ServerMonthExamQuestionID,StudentAnswer,ServerMonthExamID From TblServerMonthExamAnswer where ServerStudentID=@StudentID AND ServerMonthExamQuestionID=@QuestionID AND ServerMonthExamID=@ExamID", Con).ExecuteReader();
-                                while (VedioPoint.Read())
+                                SqlDataReader SavedAnswer = AnswerCommand("Select  ServerStudentID,ServerMonthExamQuestionID,StudentAnswer,ServerMonthExamID From TblServerMonthExamAnswer where ServerStudentID=@StudentID AND ServerMonthExamQuestionID=@QuestionID AND ServerMonthExamID=@ExamID", Con).ExecuteReader();
+                                while (SavedAnswer.Read())
                                 {
                                     Update = "update";
                                 }
-                                VedioPoint.Close();
+                                SavedAnswer.Close();
 
                                 if (Update == "update")
                                 {
@@ -97,27 +97,27 @@ namespace NewTeacher.FStudent
                                 }
                                 else if (Update == "new")
                                 {
-                                    SqlCommand VedioCommand = AnswerCommand("insert Into TblServerMonthExamAnswer(ServerStudentID,ServerMonthExamQuestionID,ServerMonthExamID,StudentAnswer,MonthExamFinish,MonthExamDate)values(@StudentID,@QuestionID,@ExamID,@Answer,'no',@VideoExamDate)", Con);
-                                    VedioCommand.Parameters.AddWithValue("@Answer", Ans ?? "");
-                                    VedioCommand.Parameters.Add("@VideoExamDate", System.Data.SqlDbType.DateTime);
-                                    VedioCommand.Parameters["@VideoExamDate"].Value = DateTime.Now;
-                                    VedioCommand.ExecuteNonQuery();
+                                    SqlCommand InsertCommand = AnswerCommand("insert Into TblServerMonthExamAnswer(ServerStudentID,ServerMonthExamQuestionID,ServerMonthExamID,StudentAnswer,MonthExamFinish,MonthExamDate)values(@StudentID,@QuestionID,@ExamID,@Answer,'no',@VideoExamDate)", Con);
+                                    InsertCommand.Parameters.AddWithValue("@Answer", Ans ?? "");
+                                    InsertCommand.Parameters.Add("@VideoExamDate", System.Data.SqlDbType.DateTime);
+                                    InsertCommand.Parameters["@VideoExamDate"].Value = DateTime.Now;
+                                    InsertCommand.ExecuteNonQuery();
                                 }
 
-                                var JJ = 0;
+                                var Found = 0;
                                 SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerMonthExamQuestionID,ServerMonthExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,ServerQuestionMark,ServerMonthExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerMonthExamQuestion where ServerMonthExamID=@ExamID AND ServerMonthExamQuestionID>@QuestionID AND ServerMonthExamQuestionVisible='yes' order by ServerMonthExamQuestionID", Con).ExecuteReader();
                                 while (ExamData.Read())
                                 {
                                     Chk3.IsVisible = Chk4.IsVisible = true;
                                     stkRadio.IsVisible = stkAnswer.IsVisible = false;
-                                    JJ = 1;
+                                    Found = 1;
 
 
                                     QustionID = int.Parse(ExamData.GetValue(0).ToString());
                                     ImageExam = ExamData.GetValue(3).ToString();
 
                                     lblTypQuestion.Text = ExamData.GetValue(13).ToString();
-                                    lblQuestion.Text = (ExamData.GetValue(4).ToString());
+                                    lblQuestion.Text = ExamData.GetValue(4).ToString();
 
 
                                     TypeOfChoose = ExamData.GetValue(12).ToString();
@@ -151,7 +151,7 @@ namespace NewTeacher.FStudent
                                 }
 
 
-                                if (JJ == 1)
+                                if (Found == 1)
                                 {
                                     count = count + 1;
                                     lblCount.Text = count.ToString();
@@ -236,12 +236,12 @@ namespace NewTeacher.FStudent
                             if (Con.State == System.Data.ConnectionState.Closed)
                             {
                                 Con.Open();
-                                SqlDataReader VedioPoint = AnswerCommand("Select  ServerStudentID,ServerVideoExamQuestionID,StudentAnswer,ServerVideoExamID From TblServerVideoExamAnswer where ServerStudentID=@StudentID AND ServerVideoExamQuestionID=@QuestionID AND ServerVideoExamID=@ExamID", Con).ExecuteReader();
-                                while (VedioPoint.Read())
+                                SqlDataReader SavedAnswer = AnswerCommand("Select  ServerStudentID,ServerVideoExamQuestionID,StudentAnswer,ServerVideoExamID From TblServerVideoExamAnswer where ServerStudentID=@StudentID AND ServerVideoExamQuestionID=@QuestionID AND ServerVideoExamID=@ExamID", Con).ExecuteReader();
+                                while (SavedAnswer.Read())
                                 {
                                     Update = "update";
                                 }
-                                VedioPoint.Close();
+                                SavedAnswer.Close();
 
                                 if (Update == "update")
                                 {
@@ -251,27 +251,27 @@ namespace NewTeacher.FStudent
                                 }
                                 else if (Update == "new")
                                 {
-                                    SqlCommand VedioCommand = AnswerCommand("insert Into TblServerVideoExamAnswer(ServerStudentID,ServerVideoExamQuestionID,ServerVideoExamID,StudentAnswer,VideoExamFinish,VideoExamDate)values(@StudentID,@QuestionID,@ExamID,@Answer,'no',@VideoExamDate)", Con);
-                                    VedioCommand.Parameters.AddWithValue("@Answer", Ans ?? "");
-                                    VedioCommand.Parameters.Add("@VideoExamDate", System.Data.SqlDbType.DateTime);
-                                    VedioCommand.Parameters["@VideoExamDate"].Value = DateTime.Now;
-                                    VedioCommand.ExecuteNonQuery();
+                                    SqlCommand InsertCommand = AnswerCommand("insert Into TblServerVideoExamAnswer(ServerStudentID,ServerVideoExamQuestionID,ServerVideoExamID,StudentAnswer,VideoExamFinish,VideoExamDate)values(@StudentID,@QuestionID,@ExamID,@Answer,'no',@VideoExamDate)", Con);
+                                    InsertCommand.Parameters.AddWithValue("@Answer", Ans ?? "");
+                                    InsertCommand.Parameters.Add("@VideoExamDate", System.Data.SqlDbType.DateTime);
+                                    InsertCommand.Parameters["@VideoExamDate"].Value = DateTime.Now;
+                                    InsertCommand.ExecuteNonQuery();
                                 }
 
-                                var JJ = 0;
+                                var Found = 0;
                                 SqlDataReader ExamData = AnswerCommand("Select Top 1 ServerVideoExamQuestionID,ServerVideoExamID,ServerQuestionID,QuestionImage,QuestionText,Answer1,Answer2,Answer3,Answer4,QuestionType,QuestionMark,VideoExamQuestionVisible,QuestionTextType,QuestionHeader From VWServerVideoExamQuestion where ServerVideoExamID=@ExamID AND ServerVideoExamQuestionID>@QuestionID AND VideoExamQuestionVisible='yes' order by ServerVideoExamQuestionID", Con).ExecuteReader();
                                 while (ExamData.Read())
                                 {
                                     Chk3.IsVisible = Chk4.IsVisible = true;
                                     stkRadio.IsVisible = stkAnswer.IsVisible = false;
-                                    JJ = 1;
+                                    Found = 1;
 
 
                                     QustionID = int.Parse(ExamData.GetValue(0).ToString());
                                     ImageExam = ExamData.GetValue(3).ToString();
 
                                     lblTypQuestion.Text = ExamData.GetValue(13).ToString();
-                                    lblQuestion.Text = (ExamData.GetValue(4).ToString());
+                                    lblQuestion.Text = ExamData.GetValue(4).ToString();
 
 
                                     TypeOfChoose = ExamData.GetValue(12).ToString();
@@ -305,7 +305,7 @@ namespace NewTeacher.FStudent
                                 }
 
 
-                                if (JJ == 1)
+                                if (Found == 1)
                                 {
                                     count = count + 1;
                                     lblCount.Text = count.ToString();
