@@ -43,7 +43,7 @@ namespace NewTeacher.FStudent
             {
                 try
                 {
-                int ExamModel1 = 0, Correct = 0, Uncorrect = 0, Nnanswer = 0, Correct2 = 0, Uncorrect2 = 0, Neutral = 0;
+                int CountQuestion = 0, Correct = 0, Uncorrect = 0, Nnanswer = 0, Correct2 = 0, Uncorrect2 = 0, CountAnswer = 0;
 
                 string answer = "codeprint";
 
@@ -86,11 +86,11 @@ namespace NewTeacher.FStudent
                         while (myreader.Read())
                         {
 
-                            Neutral = Int32.Parse(myreader.GetValue(0).ToString());
+                            CountAnswer = Int32.Parse(myreader.GetValue(0).ToString());
 
                         }
                         myreader.Close();
-                        if (Neutral == 0)
+                        if (CountAnswer == 0)
                         {
                             DisplayAlert("معلومة", "اتصال الانترنت سئ ولا يمكن استكمال الامتحان الرجاء المحاولة فى وقت لاحق", "ok");
                             App.Current.MainPage.Navigation.PopAsync();
@@ -137,15 +137,15 @@ namespace NewTeacher.FStudent
 
                         SqlCommand countQuestions = new SqlCommand("Select Count(ServerMonthExamQuestionID) From VWServerMonthExamQuestion where ServerMonthExamQuestionVisible='yes' AND ServerMonthExamID=@ExamID", myconn);
                         countQuestions.Parameters.AddWithValue("@ExamID", GlobalVedioID);
-                        SqlDataReader myreaderExamModel = countQuestions.ExecuteReader();
+                        SqlDataReader myreaderQuestions = countQuestions.ExecuteReader();
 
-                        while (myreaderExamModel.Read())
+                        while (myreaderQuestions.Read())
                         {
 
-                            ExamModel1 = Int32.Parse(myreaderExamModel.GetValue(0).ToString());
+                            CountQuestion = Int32.Parse(myreaderQuestions.GetValue(0).ToString());
 
                         }
-                        myreaderExamModel.Close();
+                        myreaderQuestions.Close();
 
 
 
@@ -167,15 +167,15 @@ namespace NewTeacher.FStudent
                         SqlCommand countCorrect2 = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where (Answer1=StudentAnswer or Answer2=StudentAnswer or Answer3=StudentAnswer or Answer4=StudentAnswer) AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND QuestionTextType='question'", myconn);
                         countCorrect2.Parameters.AddWithValue("@StudentID", GlobalID);
                         countCorrect2.Parameters.AddWithValue("@ExamID", GlobalVedioID);
-                        SqlDataReader reader2modal = countCorrect2.ExecuteReader();
+                        SqlDataReader readerCorrect2 = countCorrect2.ExecuteReader();
 
-                        while (reader2modal.Read())
+                        while (readerCorrect2.Read())
                         {
 
-                            Correct2 = Int32.Parse(reader2modal.GetValue(0).ToString());
+                            Correct2 = Int32.Parse(readerCorrect2.GetValue(0).ToString());
 
                         }
-                        reader2modal.Close();
+                        readerCorrect2.Close();
 
 
                         SqlCommand countUncorrect = new SqlCommand("Select Count(ServerMonthExamAnswerID) From VWServerMonthExamAnswer where AnswerRight!=StudentAnswer AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerMonthExamID=@ExamID AND (QuestionTextType='choose' or QuestionTextType='trueorfalse')", myconn);
@@ -204,7 +204,7 @@ namespace NewTeacher.FStudent
                         }
                         reader4.Close();
 
-                        Nnanswer = ExamModel1 - (Correct + Correct2 + Uncorrect + Uncorrect2);
+                        Nnanswer = CountQuestion - (Correct + Correct2 + Uncorrect + Uncorrect2);
                         SqlCommand finishExam = new SqlCommand("UPDATE VWServerMonthExamAnswer SET MonthExamFinish='yes',MonthExamTimer=@ExamTimer,MonthExamNote=N'تم انهاء الامتحان من قبل الطالب' WHERE ServerStudentID=@StudentID AND ServerMonthExamID=@ExamID", myconn);
                         finishExam.Parameters.AddWithValue("@StudentID", GlobalID);
                         finishExam.Parameters.AddWithValue("@ExamID", GlobalVedioID);
@@ -214,7 +214,7 @@ namespace NewTeacher.FStudent
                         DisplayAlert("معلومة", "انتهى وقت الامتحان", "انهاء");
                         StkLay.IsEnabled = false;
                         App.Current.MainPage.Navigation.PopAsync();
-                        App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(ExamModel1, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان شهرى", VediwoID, Globalvedionam, GlobalVedioLink));
+                        App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(CountQuestion, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان شهرى", VediwoID, Globalvedionam, GlobalVedioLink));
                     }
                 }
                 else
@@ -232,11 +232,11 @@ namespace NewTeacher.FStudent
                         while (myreader.Read())
                         {
 
-                            Neutral = Int32.Parse(myreader.GetValue(0).ToString());
+                            CountAnswer = Int32.Parse(myreader.GetValue(0).ToString());
 
                         }
                         myreader.Close();
-                        if (Neutral == 0)
+                        if (CountAnswer == 0)
                         {
                             DisplayAlert("معلومة", "اتصال الانترنت سئ ولا يمكن استكمال الامتحان الرجاء المحاولة فى وقت لاحق", "ok");
                             App.Current.MainPage.Navigation.PopAsync();
@@ -283,15 +283,15 @@ namespace NewTeacher.FStudent
 
                         SqlCommand countQuestions = new SqlCommand("Select Count(ServerVideoExamQuestionID) From TblServerVideoExamQuestion where VideoExamQuestionVisible='yes' AND ServerVideoExamID=@ExamID", myconn);
                         countQuestions.Parameters.AddWithValue("@ExamID", GlobalVedioID);
-                        SqlDataReader myreaderExamModel = countQuestions.ExecuteReader();
+                        SqlDataReader myreaderQuestions = countQuestions.ExecuteReader();
 
-                        while (myreaderExamModel.Read())
+                        while (myreaderQuestions.Read())
                         {
 
-                            ExamModel1 = Int32.Parse(myreaderExamModel.GetValue(0).ToString());
+                            CountQuestion = Int32.Parse(myreaderQuestions.GetValue(0).ToString());
 
                         }
-                        myreaderExamModel.Close();
+                        myreaderQuestions.Close();
 
 
 
@@ -313,15 +313,15 @@ namespace NewTeacher.FStudent
                         SqlCommand countCorrect2 = new SqlCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where (Answer1=StudentAnswer or Answer2=StudentAnswer or Answer3=StudentAnswer or Answer4=StudentAnswer) AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID AND QuestionTextType='question'", myconn);
                         countCorrect2.Parameters.AddWithValue("@StudentID", GlobalID);
                         countCorrect2.Parameters.AddWithValue("@ExamID", GlobalVedioID);
-                        SqlDataReader reader2modal = countCorrect2.ExecuteReader();
+                        SqlDataReader readerCorrect2 = countCorrect2.ExecuteReader();
 
-                        while (reader2modal.Read())
+                        while (readerCorrect2.Read())
                         {
 
-                            Correct2 = Int32.Parse(reader2modal.GetValue(0).ToString());
+                            Correct2 = Int32.Parse(readerCorrect2.GetValue(0).ToString());
 
                         }
-                        reader2modal.Close();
+                        readerCorrect2.Close();
 
 
                         SqlCommand countUncorrect = new SqlCommand("Select Count(ServerAnswerVideoExamID) From VWServerVideoExamVideo where AnswerRight!=StudentAnswer AND StudentAnswer!='codeprint' AND ServerStudentID=@StudentID AND QuestionVisible='yes' AND ServerVideoExamID=@ExamID AND (QuestionTextType='choose' or QuestionTextType='trueorfalse')", myconn);
@@ -350,7 +350,7 @@ namespace NewTeacher.FStudent
                         }
                         reader4.Close();
 
-                        Nnanswer = ExamModel1 - (Correct + Correct2 + Uncorrect + Uncorrect2);
+                        Nnanswer = CountQuestion - (Correct + Correct2 + Uncorrect + Uncorrect2);
                         SqlCommand finishExam = new SqlCommand("UPDATE VWServerVideoExamVideo SET VideoExamFinish='yes',VideoExamTimer=@ExamTimer,VideoExamNote=N'تم انهاء الامتحان من قبل الطالب' WHERE ServerStudentID=@StudentID AND ServerVideoExamID=@ExamID AND VideoExamFinish='no'", myconn);
                         finishExam.Parameters.AddWithValue("@StudentID", GlobalID);
                         finishExam.Parameters.AddWithValue("@ExamID", GlobalVedioID);
@@ -360,7 +360,7 @@ namespace NewTeacher.FStudent
                         DisplayAlert("معلومة", "انتهى وقت الامتحان", "انهاء");
                         StkLay.IsEnabled = false;
                         App.Current.MainPage.Navigation.PopAsync();
-                        App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(ExamModel1, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان الحصة", VediwoID, Globalvedionam, GlobalVedioLink));
+                        App.Current.MainPage.Navigation.PushAsync(new FrmStudentResult(CountQuestion, Correct + Correct2, Uncorrect + Uncorrect2, Nnanswer, FirstQuestion, GlobalID, GlobalVedioID, "امتحان الحصة", VediwoID, Globalvedionam, GlobalVedioLink));
                     }
                 }
                 }
