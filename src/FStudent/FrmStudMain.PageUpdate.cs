@@ -50,13 +50,13 @@ namespace NewTeacher.FStudent
                             // Stage filtering is done here in the loop, not in SQL, so every
                             // visible row is read. int.Parse throws on a null or non-numeric stage
                             // value, and the catch turns that into the connection message.
-                            var CinemaDetRow7 = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From VWServerPartLocal where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
+                            var PartReader = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From VWServerPartLocal where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
 
                             //While Row Reader
-                            while (CinemaDetRow7.Read())
+                            while (PartReader.Read())
                             {
                                 //Add it if it belongs to the current stage
-                                if (int.Parse(CinemaDetRow7.GetValue(1).ToString()) == GlobalStagID)
+                                if (int.Parse(PartReader.GetValue(1).ToString()) == GlobalStagID)
                                 {
                                     // Rows keep the query's descending ServerPartVideoID order,
                                     // newest first.
@@ -65,9 +65,9 @@ namespace NewTeacher.FStudent
 
                                               new PartVedio
                                               {
-                                                  ServerPartVideoID = int.Parse(CinemaDetRow7.GetValue(0).ToString()),
-                                                  ServerStageID = int.Parse(CinemaDetRow7.GetValue(1).ToString()),
-                                                  PartVideoName = CinemaDetRow7.GetValue(2).ToString()
+                                                  ServerPartVideoID = int.Parse(PartReader.GetValue(0).ToString()),
+                                                  ServerStageID = int.Parse(PartReader.GetValue(1).ToString()),
+                                                  PartVideoName = PartReader.GetValue(2).ToString()
                                               });
 
                                 }
@@ -76,7 +76,7 @@ namespace NewTeacher.FStudent
                             }
 
                             //Close SQLDataReader
-                            CinemaDetRow7.Close();
+                            PartReader.Close();
 
                             lstStudentPartVedios.ItemsSource = StudList;
 
@@ -84,22 +84,22 @@ namespace NewTeacher.FStudent
 
                             // In local mode the second list comes from TblServerPartVideo rather
                             // than the local view. It is held in its own ViewPartVedioLocal list.
-                            var CinemaDetRow1 = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
+                            var LocalPartReader = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
 
                             //While Row Reader
-                            while (CinemaDetRow1.Read())
+                            while (LocalPartReader.Read())
                             {
                                 //Add it if it belongs to the current stage
-                                if (int.Parse(CinemaDetRow1.GetValue(1).ToString()) == GlobalStagID)
+                                if (int.Parse(LocalPartReader.GetValue(1).ToString()) == GlobalStagID)
                                 {
                                     placelist.Add(
 
 
                                               new ViewPartVedioLocal
                                               {
-                                                  ServerPartVideoID = int.Parse(CinemaDetRow1.GetValue(0).ToString()),
-                                                  ServerStageID = int.Parse(CinemaDetRow1.GetValue(1).ToString()),
-                                                  PartVideoName = CinemaDetRow1.GetValue(2).ToString()
+                                                  ServerPartVideoID = int.Parse(LocalPartReader.GetValue(0).ToString()),
+                                                  ServerStageID = int.Parse(LocalPartReader.GetValue(1).ToString()),
+                                                  PartVideoName = LocalPartReader.GetValue(2).ToString()
                                               });
 
                                 }
@@ -108,7 +108,7 @@ namespace NewTeacher.FStudent
                             }
 
                             //Close SQLDataReader
-                            CinemaDetRow1.Close();
+                            LocalPartReader.Close();
 
 
 
@@ -117,22 +117,22 @@ namespace NewTeacher.FStudent
                         else if (GlobalOnlin == "yes" && GlobalLocal == "no")
                         {
                             // In online-only mode the same table feeds both lists.
-                            var CinemaDetRow7 = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
+                            var PartReader = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
 
                             //While Row Reader
-                            while (CinemaDetRow7.Read())
+                            while (PartReader.Read())
                             {
                                 //Add it if it belongs to the current stage
-                                if (int.Parse(CinemaDetRow7.GetValue(1).ToString()) == GlobalStagID)
+                                if (int.Parse(PartReader.GetValue(1).ToString()) == GlobalStagID)
                                 {
                                     StudList.Add(
 
 
                                               new PartVedio
                                               {
-                                                  ServerPartVideoID = int.Parse(CinemaDetRow7.GetValue(0).ToString()),
-                                                  ServerStageID = int.Parse(CinemaDetRow7.GetValue(1).ToString()),
-                                                  PartVideoName = CinemaDetRow7.GetValue(2).ToString()
+                                                  ServerPartVideoID = int.Parse(PartReader.GetValue(0).ToString()),
+                                                  ServerStageID = int.Parse(PartReader.GetValue(1).ToString()),
+                                                  PartVideoName = PartReader.GetValue(2).ToString()
                                               });
 
                                 }
@@ -141,7 +141,7 @@ namespace NewTeacher.FStudent
                             }
 
                             //Close SQLDataReader
-                            CinemaDetRow7.Close();
+                            PartReader.Close();
 
                             lstStudentPartVedios.ItemsSource = StudList;
 
@@ -156,22 +156,22 @@ namespace NewTeacher.FStudent
                         }
                         else if (GlobalOnlin == "yes" && GlobalLocal == "yes")
                         {
-                            var CinemaDetRow7 = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
+                            var PartReader = new SqlCommand("Select ServerPartVideoID,ServerStageID ,PartVideoName,PartVideoVisible From TblServerPartVideo where PartVideoVisible='yes' ORDER BY ServerPartVideoID DESC", MySQLConn).ExecuteReader();
 
                             //While Row Reader
-                            while (CinemaDetRow7.Read())
+                            while (PartReader.Read())
                             {
                                 //Add it if it belongs to the current stage
-                                if (int.Parse(CinemaDetRow7.GetValue(1).ToString()) == GlobalStagID)
+                                if (int.Parse(PartReader.GetValue(1).ToString()) == GlobalStagID)
                                 {
                                     StudList.Add(
 
 
                                               new PartVedio
                                               {
-                                                  ServerPartVideoID = int.Parse(CinemaDetRow7.GetValue(0).ToString()),
-                                                  ServerStageID = int.Parse(CinemaDetRow7.GetValue(1).ToString()),
-                                                  PartVideoName = CinemaDetRow7.GetValue(2).ToString()
+                                                  ServerPartVideoID = int.Parse(PartReader.GetValue(0).ToString()),
+                                                  ServerStageID = int.Parse(PartReader.GetValue(1).ToString()),
+                                                  PartVideoName = PartReader.GetValue(2).ToString()
                                               });
 
                                 }
@@ -180,7 +180,7 @@ namespace NewTeacher.FStudent
                             }
 
                             //Close SQLDataReader
-                            CinemaDetRow7.Close();
+                            PartReader.Close();
 
                             lstStudentPartVedios.ItemsSource = StudList;
 
@@ -196,23 +196,23 @@ namespace NewTeacher.FStudent
 
                         // This is set to 1 when at least one notice row is read. It stays 0 when
                         // the stage has none.
-                        int serchName = 0;
+                        int alertFound = 0;
 
-                        List<string> Reslt9 = new List<string>();
+                        List<string> AlertList = new List<string>();
 
 
                         var AlertCmd = new SqlCommand("Select ServerAlertID,ServerStageID,Alert,AlertVisible From TblServerAlert where AlertVisible='yes' and ServerStageID=@StageID", MySQLConn);
                         // The stage ID is sent as a string parameter, so the server converts it
                         // when comparing with ServerStageID.
                         AlertCmd.Parameters.AddWithValue("@StageID", GlobalStagID.ToString());
-                        var Sear3 = AlertCmd.ExecuteReader();
-                        while (Sear3.Read())
+                        var AlertReader = AlertCmd.ExecuteReader();
+                        while (AlertReader.Read())
                         {
 
-                            serchName = 1;
+                            alertFound = 1;
                             // Only the Alert text column is kept. Each carousel item is a plain
                             // string.
-                            Reslt9.Add(Sear3.GetValue(2).ToString());
+                            AlertList.Add(AlertReader.GetValue(2).ToString());
 
                         }
                         // Closing the connection also ends the still-open reader. The using block
@@ -221,13 +221,13 @@ namespace NewTeacher.FStudent
 
                         // An empty list is still assigned, so the carousel is cleared when there
                         // are no notices.
-                        carouselAlert.ItemsSource = Reslt9;
+                        carouselAlert.ItemsSource = AlertList;
 
 
 
                         // The notice area is only hidden here and never set visible again in this
                         // method, so a later call that finds notices would not show it.
-                        if (serchName == 0)
+                        if (alertFound == 0)
                         {
                             StkAlert.IsVisible = false;
                         }
