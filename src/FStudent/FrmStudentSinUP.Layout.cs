@@ -289,7 +289,7 @@ namespace NewTeacher.FStudent
         {
             // The cast assumes ClassImages yields an ImageSource; no service provider is passed,
             // so ProvideValue must not need one.
-            return (ImageSource)((IMarkupExtension)new ClassImages { source = resource }).ProvideValue(null);
+            return (ImageSource)new ClassImages { source = resource }.ProvideValue(null);
         }
 
         private static Picker CreatePicker(Color textColor)
