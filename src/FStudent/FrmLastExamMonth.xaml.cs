@@ -82,7 +82,7 @@ namespace NewTeacher.FStudent
             try
             {
                 ViewLastExamMonth s = (ViewLastExamMonth)e.SelectedItem;
-                int ID = Convert.ToInt32(s.ServerMonthExamID);
+                int ID = s.ServerMonthExamID;
                 string Name = s.ServerExamName;
 
                 // The loading page is shown for about 100 ms and hidden before the queries run, so

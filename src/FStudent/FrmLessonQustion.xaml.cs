@@ -56,7 +56,7 @@ namespace NewTeacher.FStudent
             try
             {
                 ViewLessonQustion SelectedItem = (ViewLessonQustion)e.SelectedItem;
-                int ide = Convert.ToInt32(SelectedItem.ServerLessonID);
+                int ide = SelectedItem.ServerLessonID;
                 string Lesson = SelectedItem.LessonName;
                 DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                 DependencyService.Get<ILodingPageService>().ShowLoadingPage();

@@ -74,7 +74,7 @@ namespace NewTeacher.FStudent
             try
             {
                 ViewLevelQustion ObjAttachment = e.SelectedItem as ViewLevelQustion;
-                int IDe = Convert.ToInt32(ObjAttachment.ServerLevelID);
+                int IDe = ObjAttachment.ServerLevelID;
                 string Datee = ObjAttachment.LevelName;
                 DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                 DependencyService.Get<ILodingPageService>().ShowLoadingPage();

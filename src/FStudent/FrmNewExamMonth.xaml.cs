@@ -100,7 +100,7 @@ namespace NewTeacher.FStudent
             try
             {
                 var v = (ViewLastExamMonth)e.SelectedItem;
-                int examid = Convert.ToInt32(v.ServerMonthExamID);
+                int examid = v.ServerMonthExamID;
                 String examname = v.ServerExamName;
 
                 DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());

@@ -269,7 +269,7 @@ namespace NewTeacher.FStudent
 
                 // The server-side video part ID is what StudentVedioUnits receives, not the list
                 // index.
-                int IDFee = Convert.ToInt32(item.ServerPartVideoID);
+                int IDPart = item.ServerPartVideoID;
                 ///التحميل
                 DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                 
@@ -279,7 +279,7 @@ namespace NewTeacher.FStudent
                 //////3   
                 DependencyService.Get<ILodingPageService>().HideLoadingPage();
                 // PushAsync completes once the page is shown, not when the user returns from it.
-                await this.Navigation.PushAsync(new StudentVedioUnits(GlobalID, GlobalStagID, IDFee, GlobalOnlin, GlobalLocal));
+                await this.Navigation.PushAsync(new StudentVedioUnits(GlobalID, GlobalStagID, IDPart, GlobalOnlin, GlobalLocal));
                 lstStudentPartVedios.SelectedItem = null;
             }
             catch (Exception)
@@ -359,7 +359,7 @@ this.CurrentPage = Tab4;
                 if (GlobalOnlin == "yes")
                 {
                     PartVedio item = (PartVedio)e.SelectedItem;
-                    int IDPart = Convert.ToInt32(item.ServerPartVideoID);
+                    int IDPart = item.ServerPartVideoID;
 
                     DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                     DependencyService.Get<ILodingPageService>().ShowLoadingPage();
@@ -373,7 +373,7 @@ this.CurrentPage = Tab4;
                 {
 
                     ViewPartVedioLocal item = (ViewPartVedioLocal)e.SelectedItem;
-                    int IDPart = Convert.ToInt32(item.ServerPartVideoID);
+                    int IDPart = item.ServerPartVideoID;
 
                     DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                     DependencyService.Get<ILodingPageService>().ShowLoadingPage();

@@ -220,9 +220,9 @@ namespace NewTeacher.FStudent
         {
             if (e.SelectedItem == null) { return; }
             CommentVedio record = (CommentVedio)e.SelectedItem;
-            int comid = Convert.ToInt32(record.ServerVideoCommentID);
+            int comid = record.ServerVideoCommentID;
 
-            if(Convert.ToInt32(record.ServerStudentID) == GlobalID)
+            if(record.ServerStudentID == GlobalID)
             {
                 if (await DisplayAlert("سؤال", "هل تريد حذف هذا التعليق", "نعم", "لا"))
                 {
