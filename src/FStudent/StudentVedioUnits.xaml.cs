@@ -58,27 +58,27 @@ namespace NewTeacher.FStudent
 
 						// General videos are those not tied to a month; they always come first in
 						// the list, whatever the student's access flags are.
-						SqlCommand cmdStaff = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoVisible,VideoShow " +
+						SqlCommand cmdGeneral = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoVisible,VideoShow " +
 							"From TblServerVideo where VideoVisible='yes' and ServerPartVideoID = @PartID and VideoMonth=N'غير مرتبط بالشهر' and VideoShow='yes'", cnn);
-						cmdStaff.Parameters.AddWithValue("@PartID", GlobalPartID);
+						cmdGeneral.Parameters.AddWithValue("@PartID", GlobalPartID);
 						// Each reader is closed before the next command runs, because one
 						// connection allows only one open reader at a time unless multiple active
 						// result sets is enabled.
-						SqlDataReader drStaff = cmdStaff.ExecuteReader();
-						while (drStaff.Read())
+						SqlDataReader drGeneral = cmdGeneral.ExecuteReader();
+						while (drGeneral.Read())
 						{
 							dbVedios.Add(new ViewVedios
 							{
-								ServerVideoID = int.Parse(drStaff.GetValue(0).ToString()),
-								ServerPartVideoID = int.Parse(drStaff.GetValue(1).ToString()),
-								VideoName = drStaff.GetValue(2).ToString(),
-								VideoLink = drStaff.GetValue(3).ToString(),
-								VedioDescreption = drStaff.GetValue(5).ToString()
+								ServerVideoID = int.Parse(drGeneral.GetValue(0).ToString()),
+								ServerPartVideoID = int.Parse(drGeneral.GetValue(1).ToString()),
+								VideoName = drGeneral.GetValue(2).ToString(),
+								VideoLink = drGeneral.GetValue(3).ToString(),
+								VedioDescreption = drGeneral.GetValue(5).ToString()
 
 							});
 
 						}
-						drStaff.Close();
+						drGeneral.Close();
 						// The online and local flags are compared as the exact strings "yes" and
 						// "no"; any other value, including null or different casing, matches no
 						// branch and leaves only the general videos, assigned to the list below.
@@ -86,113 +86,113 @@ namespace NewTeacher.FStudent
 						{
 							// Monthly online videos are filtered by the student ID as well as the
 							// unit, so each student sees only the months opened for them.
-							SqlCommand cmdStaffony = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,MonthVisible,ServerStudentID,VideoShow " +
+							SqlCommand cmdOnline = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,MonthVisible,ServerStudentID,VideoShow " +
 							"From VWServerVideoShowMonthly where MonthVisible='yes' and ServerPartVideoID = @PartID and ServerStudentID=@StudentID and VideoShow='yes' and TypeVideoShow='online' ORDER BY ServerVideoID", cnn);
-							cmdStaffony.Parameters.AddWithValue("@PartID", GlobalPartID);
-							cmdStaffony.Parameters.AddWithValue("@StudentID", GlobalID);
-							SqlDataReader drStaffony = cmdStaffony.ExecuteReader();
-							while (drStaffony.Read())
+							cmdOnline.Parameters.AddWithValue("@PartID", GlobalPartID);
+							cmdOnline.Parameters.AddWithValue("@StudentID", GlobalID);
+							SqlDataReader drOnline = cmdOnline.ExecuteReader();
+							while (drOnline.Read())
 							{
 								dbVedios.Add(new ViewVedios
 								{
-									ServerVideoID = int.Parse(drStaffony.GetValue(0).ToString()),
-									ServerPartVideoID = int.Parse(drStaffony.GetValue(1).ToString()),
-									VideoName = drStaffony.GetValue(2).ToString(),
-									VideoLink = drStaffony.GetValue(3).ToString(),
-									VedioDescreption = drStaffony.GetValue(5).ToString()
+									ServerVideoID = int.Parse(drOnline.GetValue(0).ToString()),
+									ServerPartVideoID = int.Parse(drOnline.GetValue(1).ToString()),
+									VideoName = drOnline.GetValue(2).ToString(),
+									VideoLink = drOnline.GetValue(3).ToString(),
+									VedioDescreption = drOnline.GetValue(5).ToString()
 
 								});
 
 							}
-							drStaffony.Close();
+							drOnline.Close();
 							// This assignment is repeated after the local videos are appended; the
 							// list keeps the same instance, so the final assignment is the one
 							// that shows the full set.
 							lstStudentPartVedios.ItemsSource = dbVedios;
 							// Local videos are filtered only by unit, not by student, so every
 							// student with local access sees the same set.
-							SqlCommand cmdStafflocal = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
+							SqlCommand cmdLocal = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
 							"From VWServerVideoLocal where ServerPartVideoID = @PartID and VideoShow='yes' and TypeVideoShow='local' ORDER BY ServerVideoID", cnn);
-							cmdStafflocal.Parameters.AddWithValue("@PartID", GlobalPartID);
-							SqlDataReader drStafflocal = cmdStafflocal.ExecuteReader();
-							while (drStafflocal.Read())
+							cmdLocal.Parameters.AddWithValue("@PartID", GlobalPartID);
+							SqlDataReader drLocal = cmdLocal.ExecuteReader();
+							while (drLocal.Read())
 							{
 								dbVedios.Add(new ViewVedios
 								{
-									ServerVideoID = int.Parse(drStafflocal.GetValue(0).ToString()),
-									ServerPartVideoID = int.Parse(drStafflocal.GetValue(1).ToString()),
-									VideoName = drStafflocal.GetValue(2).ToString(),
-									VideoLink = drStafflocal.GetValue(3).ToString(),
-									VedioDescreption = drStafflocal.GetValue(5).ToString()
+									ServerVideoID = int.Parse(drLocal.GetValue(0).ToString()),
+									ServerPartVideoID = int.Parse(drLocal.GetValue(1).ToString()),
+									VideoName = drLocal.GetValue(2).ToString(),
+									VideoLink = drLocal.GetValue(3).ToString(),
+									VedioDescreption = drLocal.GetValue(5).ToString()
 
 								});
 
 							}
-							drStafflocal.Close();
+							drLocal.Close();
 							lstStudentPartVedios.ItemsSource = dbVedios;
 						}
 						else if(Globallocal == "yes" && GlobalOnlin == "no")
                         {
-							SqlCommand cmdStafflocaly = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
+							SqlCommand cmdLocal = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
 							"From VWServerVideoLocal where ServerPartVideoID = @PartID and VideoShow='yes' and TypeVideoShow='local' ORDER BY ServerVideoID", cnn);
-							cmdStafflocaly.Parameters.AddWithValue("@PartID", GlobalPartID);
-							SqlDataReader drStafflocaly = cmdStafflocaly.ExecuteReader();
-							while (drStafflocaly.Read())
+							cmdLocal.Parameters.AddWithValue("@PartID", GlobalPartID);
+							SqlDataReader drLocal = cmdLocal.ExecuteReader();
+							while (drLocal.Read())
 							{
 								dbVedios.Add(new ViewVedios
 								{
-									ServerVideoID = int.Parse(drStafflocaly.GetValue(0).ToString()),
-									ServerPartVideoID = int.Parse(drStafflocaly.GetValue(1).ToString()),
-									VideoName = drStafflocaly.GetValue(2).ToString(),
-									VideoLink = drStafflocaly.GetValue(3).ToString(),
-									VedioDescreption = drStafflocaly.GetValue(5).ToString()
+									ServerVideoID = int.Parse(drLocal.GetValue(0).ToString()),
+									ServerPartVideoID = int.Parse(drLocal.GetValue(1).ToString()),
+									VideoName = drLocal.GetValue(2).ToString(),
+									VideoLink = drLocal.GetValue(3).ToString(),
+									VedioDescreption = drLocal.GetValue(5).ToString()
 
 								});
 
 							}
-							drStafflocaly.Close();
+							drLocal.Close();
 							lstStudentPartVedios.ItemsSource = dbVedios;
 						}
 						else if(Globallocal== "yes" && GlobalOnlin == "yes")
                         {
-							SqlCommand cmdStaffon = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,MonthVisible,ServerStudentID,VideoShow " +
+							SqlCommand cmdOnline = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,MonthVisible,ServerStudentID,VideoShow " +
 							"From VWServerVideoShowMonthly where MonthVisible='yes' and ServerPartVideoID = @PartID and ServerStudentID=@StudentID and VideoShow='yes' and TypeVideoShow='online' ORDER BY ServerVideoID", cnn);
-							cmdStaffon.Parameters.AddWithValue("@PartID", GlobalPartID);
-							cmdStaffon.Parameters.AddWithValue("@StudentID", GlobalID);
-							SqlDataReader drStaffon = cmdStaffon.ExecuteReader();
-							while (drStaffon.Read())
+							cmdOnline.Parameters.AddWithValue("@PartID", GlobalPartID);
+							cmdOnline.Parameters.AddWithValue("@StudentID", GlobalID);
+							SqlDataReader drOnline = cmdOnline.ExecuteReader();
+							while (drOnline.Read())
 							{
 								dbVedios.Add(new ViewVedios
 								{
-									ServerVideoID = int.Parse(drStaffon.GetValue(0).ToString()),
-									ServerPartVideoID = int.Parse(drStaffon.GetValue(1).ToString()),
-									VideoName = drStaffon.GetValue(2).ToString(),
-									VideoLink = drStaffon.GetValue(3).ToString(),
-									VedioDescreption = drStaffon.GetValue(5).ToString()
+									ServerVideoID = int.Parse(drOnline.GetValue(0).ToString()),
+									ServerPartVideoID = int.Parse(drOnline.GetValue(1).ToString()),
+									VideoName = drOnline.GetValue(2).ToString(),
+									VideoLink = drOnline.GetValue(3).ToString(),
+									VedioDescreption = drOnline.GetValue(5).ToString()
 
 								});
 
 							}
-							drStaffon.Close();
+							drOnline.Close();
 							lstStudentPartVedios.ItemsSource = dbVedios;
-							SqlCommand cmdStafflocal = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
+							SqlCommand cmdLocal = new SqlCommand("Select ServerVideoID,ServerPartVideoID,VideoName,LinkApp,VideoMonth,VideoDescription,VideoShow " +
 							"From VWServerVideoLocal where ServerPartVideoID = @PartID and VideoShow='yes' and TypeVideoShow='local' ORDER BY ServerVideoID", cnn);
-							cmdStafflocal.Parameters.AddWithValue("@PartID", GlobalPartID);
-							SqlDataReader drStafflocal = cmdStafflocal.ExecuteReader();
-							while (drStafflocal.Read())
+							cmdLocal.Parameters.AddWithValue("@PartID", GlobalPartID);
+							SqlDataReader drLocal = cmdLocal.ExecuteReader();
+							while (drLocal.Read())
 							{
 								dbVedios.Add(new ViewVedios
 								{
-									ServerVideoID = int.Parse(drStafflocal.GetValue(0).ToString()),
-									ServerPartVideoID = int.Parse(drStafflocal.GetValue(1).ToString()),
-									VideoName = drStafflocal.GetValue(2).ToString(),
-									VideoLink = drStafflocal.GetValue(3).ToString(),
-									VedioDescreption = drStafflocal.GetValue(5).ToString()
+									ServerVideoID = int.Parse(drLocal.GetValue(0).ToString()),
+									ServerPartVideoID = int.Parse(drLocal.GetValue(1).ToString()),
+									VideoName = drLocal.GetValue(2).ToString(),
+									VideoLink = drLocal.GetValue(3).ToString(),
+									VedioDescreption = drLocal.GetValue(5).ToString()
 
 								});
 
 							}
-							drStafflocal.Close();
+							drLocal.Close();
                             cnn.Close();
 							lstStudentPartVedios.ItemsSource = dbVedios;
 						}
@@ -218,16 +218,16 @@ namespace NewTeacher.FStudent
 				{
 
 					var selectedItem = (ViewVedios)e.SelectedItem;
-					var heroid = Convert.ToInt32(selectedItem.ServerVideoID);
-					var heroVedioLink = selectedItem.VideoLink;
-					var heroVedioname = selectedItem.VideoName;
+					var videoID = selectedItem.ServerVideoID;
+					var videoLink = selectedItem.VideoLink;
+					var videoName = selectedItem.VideoName;
 					// The loading page is shown for about 100 ms, then hidden before navigating,
 					// so it covers only that delay and not the loading of the next page.
 					DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
 					DependencyService.Get<ILodingPageService>().ShowLoadingPage();
 					await System.Threading.Tasks.Task.Delay(100);
 					DependencyService.Get<ILodingPageService>().HideLoadingPage();
-					await Navigation.PushAsync(new FrmAfterUnit(GlobalID, heroVedioname, heroid, heroVedioLink));
+					await Navigation.PushAsync(new FrmAfterUnit(GlobalID, videoName, videoID, videoLink));
 					// Clearing the selection lets the same video be tapped again after returning,
 					// and the ItemSelected event raised by this reset reaches the null branch
 					// below, which only clears again.
