@@ -49,7 +49,7 @@ namespace NewTeacher.FStudent
                 }
                 int ServerStudentID = 0;
                 string ActivState = "";
-                string Sec = "", ClassState = "";
+                string OnlineState = "", LocalState = "";
                 using (var scon = new SqlConnection(DBConnection.ConnectionString))
                 {
                     if (scon.State == System.Data.ConnectionState.Closed)
@@ -64,8 +64,8 @@ namespace NewTeacher.FStudent
                             {
                                 ServerStudentID = int.Parse(dr.GetValue(0).ToString());
                                 UserName = dr.GetValue(1).ToString();
-                                Sec = dr.GetValue(9).ToString();
-                                ClassState = dr.GetValue(10).ToString();
+                                OnlineState = dr.GetValue(9).ToString();
+                                LocalState = dr.GetValue(10).ToString();
 
                                 GlobalStagID = int.Parse(dr.GetValue(5).ToString());
                                 ActivState = dr.GetValue(8).ToString();
@@ -136,7 +136,7 @@ namespace NewTeacher.FStudent
                             update.ExecuteNonQuery();
 
                             App.Current.MainPage.Navigation.PopAsync();
-                            App.Current.MainPage.Navigation.PushAsync(new FrmStudMain(ServerStudentID, GlobalStagID, UserName, ActivState, ClassState, Sec));
+                            App.Current.MainPage.Navigation.PushAsync(new FrmStudMain(ServerStudentID, GlobalStagID, UserName, ActivState, LocalState, OnlineState));
 
                         }
                         scon.Close();
