@@ -47,14 +47,14 @@ namespace NewTeacher.FStudent
                         while (reader.Read())
                         {
 
-                            ViewLevelQustion ILO = new ViewLevelQustion();
+                            ViewLevelQustion Level = new ViewLevelQustion();
                             {
                                 // Parses the ID through its text form, so a NULL ID reaches the
                                 // catch and shows the alert.
-                                ILO.ServerLevelID = Int32.Parse(reader.GetValue(0).ToString());
-                                ILO.LevelName = reader.GetValue(1).ToString();
+                                Level.ServerLevelID = Int32.Parse(reader.GetValue(0).ToString());
+                                Level.LevelName = reader.GetValue(1).ToString();
                             }
-                            Thelist.Add(ILO);
+                            Thelist.Add(Level);
                         }
                         con.Close();
                         lstLevelQustion.ItemsSource = Thelist;
@@ -73,16 +73,16 @@ namespace NewTeacher.FStudent
         {
             try
             {
-                ViewLevelQustion ObjAttachment = e.SelectedItem as ViewLevelQustion;
-                int IDe = ObjAttachment.ServerLevelID;
-                string Datee = ObjAttachment.LevelName;
+                ViewLevelQustion SelectedLevel = e.SelectedItem as ViewLevelQustion;
+                int LevelID = SelectedLevel.ServerLevelID;
+                string LevelName = SelectedLevel.LevelName;
                 DependencyService.Get<ILodingPageService>().InitLoadingPage(new LoadingIndicatorPage1());
                 DependencyService.Get<ILodingPageService>().ShowLoadingPage();
                 // Gives the loading page about 100 ms on screen before it is hidden and the
                 // questions page is pushed.
                 await Task.Delay(100);
                 DependencyService.Get<ILodingPageService>().HideLoadingPage();
-                await Navigation.PushAsync(new FrmStudentQustion(GlobalID, GlobalPartID, GlobalLessonID, GlobalLesson, IDe));
+                await Navigation.PushAsync(new FrmStudentQustion(GlobalID, GlobalPartID, GlobalLessonID, GlobalLesson, LevelID));
                 // Clearing the selection re-arms ItemSelected; it fires again with a null item,
                 // which throws in the try and lands in the catch.
                 lstLevelQustion.SelectedItem = null;
