@@ -173,12 +173,12 @@ namespace NewTeacher.FStudent
                     //send notifiy
 
                     string stdname = "";
-                    SqlDataReader SqlDataReader = new SqlCommand("Select ServerStudentID,StudentName From TblServerStudent where ServerStudentID='" + GlobalID.ToString() + "'", SqlConnectionStd).ExecuteReader();
-                    while (SqlDataReader.Read())
+                    SqlDataReader SqlDataReaderName = new SqlCommand("Select ServerStudentID,StudentName From TblServerStudent where ServerStudentID='" + GlobalID.ToString() + "'", SqlConnectionStd).ExecuteReader();
+                    while (SqlDataReaderName.Read())
                     {
-                        stdname = SqlDataReader.GetValue(1).ToString();
+                        stdname = SqlDataReaderName.GetValue(1).ToString();
                     }
-                    SqlDataReader.Close();
+                    SqlDataReaderName.Close();
 
                     string notifi = "قام الطالب " + stdname + " بالتعليق على محاضرة " + Globalvedionam;
                     SqlCommand SqlCommand2 = new SqlCommand("insert Into ServerStudNotification(ServerStudentID,ServerAdminID,NotificationTypeID,NotificationType,StudNotificationData,StudNotificationDate,StudNotificationVisible,StudNotificationSeen)values('" + GlobalID.ToString() + "',0,'" + GlobalVedioID.ToString() + "',N'comment',@StudNotificationData,@daterecieved,'yes','no')", SqlConnectionStd);
