@@ -36,7 +36,7 @@ namespace NewTeacher.FStudent
                     {
                         myConnection.Open();
 
-                        List<int> ss = new List<int>();
+                        List<int> examIds = new List<int>();
 
                         // Only exams this student has at least one answer row for in this stage
                         // are listed.
@@ -49,7 +49,7 @@ namespace NewTeacher.FStudent
                         {
                             // The view can return one row per answer, so the same exam ID repeats;
                             // only its first row is kept so each exam is listed once.
-                            if (!ss.Contains(int.Parse(q.GetValue(0).ToString())))
+                            if (!examIds.Contains(int.Parse(q.GetValue(0).ToString())))
                             {
                                 list.Add(new ViewLastExamMonth()
                                 {
@@ -57,7 +57,7 @@ namespace NewTeacher.FStudent
                                     ServerExamName = q.GetValue(1).ToString(),
 
                                 });
-                                ss.Add(int.Parse(q.GetValue(0).ToString()));
+                                examIds.Add(int.Parse(q.GetValue(0).ToString()));
                             }
                            
                         }
@@ -100,8 +100,8 @@ namespace NewTeacher.FStudent
                         int questionCount = 0;
                         int rightChooseAnswer = 0;
                         int rightQuestionAnswer = 0;
-                        int antRightChooseAnswer = 0;
-                        int antRightQuestionAnswer = 0;
+                        int wrongChooseAnswer = 0;
+                        int wrongQuestionAnswer = 0;
 
                         // The total comes from the question view, not the answer view, so
                         // questions with no answer row still count toward the total and so toward
@@ -154,7 +154,7 @@ namespace NewTeacher.FStudent
 
                         while (q2.Read())
                         {
-                            antRightChooseAnswer = int.Parse(q2.GetValue(0).ToString());
+                            wrongChooseAnswer = int.Parse(q2.GetValue(0).ToString());
                         }
 
                         q2.Close();
@@ -168,7 +168,7 @@ namespace NewTeacher.FStudent
 
                         while (q3.Read())
                         {
-                            antRightQuestionAnswer = int.Parse(q3.GetValue(0).ToString());
+                            wrongQuestionAnswer = int.Parse(q3.GetValue(0).ToString());
                         }
 
                         q3.Close();
@@ -176,13 +176,13 @@ namespace NewTeacher.FStudent
                         // Unanswered is whatever is neither right nor wrong. Example: 20 visible
                         // questions, 9 right and 6 wrong gives 5 unanswered. Answers marked
                         // 'codeprint' are left out of both wrong counts, so they end up here.
-                        int NotAnswer = questionCount - (rightChooseAnswer + rightQuestionAnswer + antRightChooseAnswer + antRightQuestionAnswer);
+                        int NotAnswer = questionCount - (rightChooseAnswer + rightQuestionAnswer + wrongChooseAnswer + wrongQuestionAnswer);
 
                         myConnection.Close();
 
                         // Right and wrong are each summed over choice and written questions before
                         // being passed to the result page.
-                        await Navigation.PushAsync(new FrmStudentResult(questionCount, rightChooseAnswer + rightQuestionAnswer, antRightChooseAnswer + antRightQuestionAnswer, NotAnswer, 0, GlobalID, ID, "امتحان شهرى", 0, Name,""));
+                        await Navigation.PushAsync(new FrmStudentResult(questionCount, rightChooseAnswer + rightQuestionAnswer, wrongChooseAnswer + wrongQuestionAnswer, NotAnswer, 0, GlobalID, ID, "امتحان شهرى", 0, Name,""));
 
                     }
                 }
