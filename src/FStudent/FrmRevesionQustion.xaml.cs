@@ -29,7 +29,7 @@ namespace NewTeacher.FStudent
                 string imageqestion = "";
                 count++;
                 lblCount.Text = count.ToString();
-                string rightNumber = "";
+                string RightAnswer = "";
                 string Typ = "";
                 Chk1.TextColor = Chk2.TextColor = Chk3.TextColor = Chk4.TextColor = Color.Black;
                 Chk1.Color = Chk2.Color = Chk3.Color = Chk4.Color = Color.Black;
@@ -50,7 +50,7 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' order by Se
                                 SqlDataReader dr = cmd.ExecuteReader();
                                 while (dr.Read())
                                 {
-                                    rightNumber = dr.GetValue(12).ToString();
+                                    RightAnswer = dr.GetValue(12).ToString();
                                     QustionID = int.Parse(dr.GetValue(0).ToString());
                                     imageqestion = dr.GetValue(3).ToString();
                                     lblTypQuestion.Text = dr.GetValue(14).ToString();
@@ -129,13 +129,13 @@ where ServerStudentID=@StudentID AND ServerVideoExamID=@LessonID AND ServerVideo
                                         {
                                             Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
                                         }
-                                        if(Chk1.Text == rightNumber)
+                                        if(Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
-                                        if (Chk3.Text == rightNumber)
+                                        if (Chk3.Text == RightAnswer)
                                         { Chk3.TextColor = Color.Green; Chk3.Color = Color.Green; }
-                                        if (Chk4.Text == rightNumber)
+                                        if (Chk4.Text == RightAnswer)
                                         { Chk4.TextColor = Color.Green; Chk4.Color = Color.Green; }
                                     }
                                     else if (Typ == "question")
@@ -143,7 +143,7 @@ where ServerStudentID=@StudentID AND ServerVideoExamID=@LessonID AND ServerVideo
 
                                         TxtAnswer.Text = dr2.GetValue(2).ToString();
                                         TxtAnswer.TextColor = Color.Red;
-                                        if (TxtAnswer.Text == rightNumber)
+                                        if (TxtAnswer.Text == RightAnswer)
                                         {
                                             TxtAnswer.TextColor = Color.Green;
                                         }
@@ -158,9 +158,9 @@ where ServerStudentID=@StudentID AND ServerVideoExamID=@LessonID AND ServerVideo
                                             Chk2.IsChecked = true; Chk2.TextColor = Color.Red;
                                         }
                                       
-                                        if (Chk1.Text == rightNumber)
+                                        if (Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
                                     }
                                     #endregion
@@ -189,7 +189,7 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' order
                                 SqlDataReader dr = cmd.ExecuteReader();
                                 while (dr.Read())
                                 {
-                                    rightNumber = dr.GetValue(12).ToString();
+                                    RightAnswer = dr.GetValue(12).ToString();
                                     QustionID = int.Parse(dr.GetValue(0).ToString());
                                     imageqestion = dr.GetValue(3).ToString();
                                     lblTypQuestion.Text = dr.GetValue(14).ToString();
@@ -267,13 +267,13 @@ where ServerStudentID=@StudentID AND ServerMonthExamID=@LessonID AND ServerMonth
                                         {
                                             Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
                                         }
-                                        if (Chk1.Text == rightNumber)
+                                        if (Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
-                                        if (Chk3.Text == rightNumber)
+                                        if (Chk3.Text == RightAnswer)
                                         { Chk3.TextColor = Color.Green; Chk3.Color = Color.Green; }
-                                        if (Chk4.Text == rightNumber)
+                                        if (Chk4.Text == RightAnswer)
                                         { Chk4.TextColor = Color.Green; Chk4.Color = Color.Green; }
                                     }
                                     else if (Typ== "question")
@@ -281,7 +281,7 @@ where ServerStudentID=@StudentID AND ServerMonthExamID=@LessonID AND ServerMonth
 
                                         TxtAnswer.Text = dr2.GetValue(2).ToString();
                                         TxtAnswer.TextColor = Color.Red;
-                                        if (TxtAnswer.Text == rightNumber)
+                                        if (TxtAnswer.Text == RightAnswer)
                                         {
                                             TxtAnswer.TextColor = Color.Green;
                                         }
@@ -297,9 +297,9 @@ where ServerStudentID=@StudentID AND ServerMonthExamID=@LessonID AND ServerMonth
                                             Chk2.IsChecked = true; Chk2.TextColor = Color.Red;
                                         }
                                        
-                                        if (Chk1.Text == rightNumber)
+                                        if (Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
                                     }
                                     #endregion
@@ -404,7 +404,7 @@ AND ServerStudentID=@StudentID order by ServerAnswerBankID", con);
             {
                 string imagenext = "";
                 string answer1 = "", answer2 = "", answer3 = "", answer4 = "";
-                string rightNumber = "";
+                string RightAnswer = "";
                 string typ = "";
               
                 BtnLast.IsEnabled = false;
@@ -437,7 +437,7 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerV
                                 answer2 = dr.GetValue(6).ToString();
                                 answer3 = dr.GetValue(7).ToString();
                                 answer4 = dr.GetValue(8).ToString();
-                                rightNumber = dr.GetValue(12).ToString();
+                                RightAnswer = dr.GetValue(12).ToString();
 
                                 QustionID = int.Parse(dr.GetValue(0).ToString());
                                 imagenext = dr.GetValue(3).ToString();
@@ -526,13 +526,13 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerV
                                     {
                                         Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
                                     }
-                                    if (Chk1.Text == rightNumber)
+                                    if (Chk1.Text == RightAnswer)
                                     { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                    if (Chk2.Text == rightNumber)
+                                    if (Chk2.Text == RightAnswer)
                                     { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
-                                    if (Chk3.Text == rightNumber)
+                                    if (Chk3.Text == RightAnswer)
                                     { Chk3.TextColor = Color.Green; Chk3.Color = Color.Green; }
-                                    if (Chk4.Text == rightNumber)
+                                    if (Chk4.Text == RightAnswer)
                                     { Chk4.TextColor = Color.Green; Chk4.Color = Color.Green; }
                                 }
                                 else if (typ == "question")
@@ -561,9 +561,9 @@ where ServerVideoExamID=@LessonID AND VideoExamQuestionVisible='yes' AND ServerV
                                         Chk2.IsChecked = true; Chk2.TextColor = Color.Red;
                                     }
                                   
-                                    if (Chk1.Text == rightNumber)
+                                    if (Chk1.Text == RightAnswer)
                                     { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                    if (Chk2.Text == rightNumber)
+                                    if (Chk2.Text == RightAnswer)
                                     { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
                                 }
                                 #endregion
@@ -600,7 +600,7 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND S
                                 answer2 = dr.GetValue(6).ToString();
                                 answer3 = dr.GetValue(7).ToString();
                                 answer4 = dr.GetValue(8).ToString();
-                                rightNumber = dr.GetValue(12).ToString();
+                                RightAnswer = dr.GetValue(12).ToString();
 
                                 QustionID = int.Parse(dr.GetValue(0).ToString());
                                 imagenext = dr.GetValue(3).ToString();
@@ -689,13 +689,13 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND S
                                         {
                                             Chk1.IsChecked = Chk2.IsChecked = Chk3.IsChecked = Chk4.IsChecked = false;
                                         }
-                                        if (Chk1.Text == rightNumber)
+                                        if (Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
-                                        if (Chk3.Text == rightNumber)
+                                        if (Chk3.Text == RightAnswer)
                                         { Chk3.TextColor = Color.Green; Chk3.Color = Color.Green; }
-                                        if (Chk4.Text == rightNumber)
+                                        if (Chk4.Text == RightAnswer)
                                         { Chk4.TextColor = Color.Green; Chk4.Color = Color.Green; }
                                     }
                                     else if (typ == "question")
@@ -724,9 +724,9 @@ where ServerMonthExamID=@LessonID AND ServerMonthExamQuestionVisible='yes' AND S
                                             Chk2.IsChecked = true; Chk2.TextColor = Color.Red;
                                         }
 
-                                        if (Chk1.Text == rightNumber)
+                                        if (Chk1.Text == RightAnswer)
                                         { Chk1.TextColor = Color.Green; Chk1.Color = Color.Green; }
-                                        if (Chk2.Text == rightNumber)
+                                        if (Chk2.Text == RightAnswer)
                                         { Chk2.TextColor = Color.Green; Chk2.Color = Color.Green; }
                                     }
                                     #endregion
