@@ -31,7 +31,7 @@ namespace NewTeacher.Tests
             (KitRadio)Phone.Page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Phone.Page);
 
         [Fact]
-        public void J13_LessonExam_NextPreviousSkipEnd_GivesResult()
+        public void LessonExam_NextPreviousSkipEnd_GivesResult()
         {
             OpenLessonExamRules();
             Assert.Contains("button BtnStart", Phone.Screen);
@@ -65,7 +65,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J13_LectureWithoutExam_SaysNoExam()
+        public void LectureWithoutExam_SaysNoExam()
         {
             Student.LogIn();
             Phone.Tab(1);
@@ -77,7 +77,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J13_NextWithoutAnswer_AsksForAnswer()
+        public void NextWithoutAnswer_AsksForAnswer()
         {
             OpenLessonExamRules();
             Phone.Tap("BtnStart");
@@ -88,7 +88,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J13_TakenExam_StartSaysTakenAndExamButtonGivesResult()
+        public void TakenExam_StartSaysTakenAndExamButtonGivesResult()
         {
             OpenLessonExamRules();
             // The student's other phone takes the exam meanwhile.
@@ -103,7 +103,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J13_J14_CountdownOfOneMinuteEndsLessonAndMonthlyExam()
+        public void CountdownOfOneMinuteEndsLessonAndMonthlyExam()
         {
             OpenLessonExamRules();
             Student.Sql("UPDATE TblServerVideoExam SET ExamTime=@T", ("@T", 1));
@@ -135,7 +135,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J14_MonthlyExams_NewListTakenThenInPastListWithResult()
+        public void MonthlyExams_NewListTakenThenInPastListWithResult()
         {
             Student.LogIn();
             Phone.Tab(2);
@@ -160,7 +160,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J13_CountdownEndingWithoutServer_GivesConnectionAlert()
+        public void CountdownEndingWithoutServer_GivesConnectionAlert()
         {
             OpenLessonExamRules();
             Student.Sql("UPDATE TblServerVideoExam SET ExamTime=@T", ("@T", 1));
@@ -172,7 +172,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J14_PastExam_WrongWrittenAnswerCountsWrongWhenAnAcceptedAnswerIsEmpty()
+        public void PastExam_WrongWrittenAnswerCountsWrongWhenAnAcceptedAnswerIsEmpty()
         {
             Student.LogIn();
             Student.Sql("UPDATE TblQuestion SET Answer4=NULL WHERE ServerQuestionID=@Q", ("@Q", 6));
@@ -184,7 +184,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J14_LocalStudent_GetsLocalExams()
+        public void LocalStudent_GetsLocalExams()
         {
             Student.Start();
             Student.Sql("UPDATE TblServerStudent SET StudentOnline=@N, StudentLocal=@Y WHERE ServerStudentID=@S", ("@N", "no"), ("@Y", "yes"), ("@S", 1));
@@ -198,7 +198,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J15_ReviewOfMonthlyExam_MarksAnswerAndRightOne()
+        public void ReviewOfMonthlyExam_MarksAnswerAndRightOne()
         {
             Student.LogIn();
             Phone.Tab(2);

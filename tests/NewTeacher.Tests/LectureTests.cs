@@ -15,7 +15,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J10_PartListsItsVideosForTheFlagsAndAVideoOpensItsPage()
+        public void PartListsItsVideosForTheFlagsAndAVideoOpensItsPage()
         {
             Student.LogIn();
             Phone.Tab(1);
@@ -30,7 +30,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J11_WatchShowsLinkAndCommentsRecordsOneViewSendsAndDeletesAComment()
+        public void WatchShowsLinkAndCommentsRecordsOneViewSendsAndDeletesAComment()
         {
             OpenVideo(1);
             Phone.Tap("BtnViewVedio");
@@ -53,7 +53,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J11_WatchingBeforeTheLessonExamGivesItsAlertAndTheExamStart()
+        public void WatchingBeforeTheLessonExamGivesItsAlertAndTheExamStart()
         {
             OpenVideo(0);
             Phone.Tap("BtnViewVedio");
@@ -63,7 +63,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J12_FilesListTheVideosFilesAndATapOpensDomainAndPath()
+        public void FilesListTheVideosFilesAndATapOpensDomainAndPath()
         {
             OpenVideo(1);
             Phone.Tap("BtnVedioFile");
@@ -74,7 +74,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J12_FilesWithoutServerGiveConnectionAlert()
+        public void FilesWithoutServerGiveConnectionAlert()
         {
             OpenVideo(1);
             Student.ServerDown();

@@ -7,7 +7,7 @@ namespace NewTeacher.Tests
     public class MainPageTests
     {
         [Fact]
-        public void J5_MainPageGreetsShowsAlertsCountAndSwitchesTabs()
+        public void MainPageGreetsShowsAlertsCountAndSwitchesTabs()
         {
             Student.LogIn();
             Assert.Contains("label lblCount: 2", Phone.Screen);
@@ -28,7 +28,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J6_NoticesNewestFirstAreMarkedSeenAndTheCountDrops()
+        public void NoticesNewestFirstAreMarkedSeenAndTheCountDrops()
         {
             Student.LogIn();
             Phone.Tap("btn2_Clicked");
@@ -41,7 +41,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J7_EachWayToPayLeavesItsNotice()
+        public void EachWayToPayLeavesItsNotice()
         {
             Student.Start();
             Student.Sql("UPDATE TblServerStudent SET Active=@Active WHERE ServerStudentID=@ID", ("@Active", "غير نشط"), ("@ID", 1));
@@ -64,7 +64,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J7_NothingTypedIsRefused()
+        public void NothingTypedIsRefused()
         {
             Student.LogIn();
             Phone.Tap("BtnFrmPay");
@@ -80,7 +80,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J8_ProfileShowsAndSavesTheStudentsData()
+        public void ProfileShowsAndSavesTheStudentsData()
         {
             Student.LogIn();
             Phone.Tap("BtnStudent");
@@ -97,7 +97,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J8_ShortNameOrUnmatchedPasswordIsRefused()
+        public void ShortNameOrUnmatchedPasswordIsRefused()
         {
             Student.LogIn();
             Phone.Tap("BtnStudent");
@@ -114,7 +114,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J9_ReportListsAnsweredExamsWithTheirCounts()
+        public void ReportListsAnsweredExamsWithTheirCounts()
         {
             Student.LogIn();
             Student.Sql("INSERT INTO TblServerVideoExamAnswer (ServerStudentID, ServerVideoExamID, ServerVideoExamQuestionID, StudentAnswer, VideoExamFinish) VALUES (@ID, @Exam, @Question, @Answer, @Yes)",
@@ -125,7 +125,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J9_StudentWithNoAnswersSeesAnEmptyReport()
+        public void StudentWithNoAnswersSeesAnEmptyReport()
         {
             Student.LogIn();
             Student.Sql("DELETE FROM TblServerMonthExamAnswer WHERE ServerStudentID=@ID", ("@ID", 1));

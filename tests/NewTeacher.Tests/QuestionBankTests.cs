@@ -21,7 +21,7 @@ namespace NewTeacher.Tests
             Student.Sql("SELECT StudentAnswer FROM TblServerAnswerStudentBank WHERE ServerStudentID=@S AND ServerQuestionID=@Q", ("@S", 1), ("@Q", question));
 
         [Fact]
-        public void J16_LevelQuestionSaveMarksNextSkipAndEndGivesTheLessonsCounts()
+        public void LevelQuestionSaveMarksNextSkipAndEndGivesTheLessonsCounts()
         {
             Student.LogIn();
             OpenLesson();
@@ -64,7 +64,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J16_SaveWithNoAnswerAsksForOne()
+        public void SaveWithNoAnswerAsksForOne()
         {
             Student.LogIn();
             OpenLesson();
@@ -76,7 +76,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J15_PreviousAnswersGiveCountsAndReviewWalksThemWithMarks()
+        public void PreviousAnswersGiveCountsAndReviewWalksThemWithMarks()
         {
             Student.LogIn();
             Student.Sql("INSERT INTO TblServerAnswerStudentBank(ServerStudentID,ServerQuestionID,StudentAnswer,Fenish) VALUES(@S,@Q,@A,@F)", ("@S", 1), ("@Q", 8), ("@A", "الفجوة"), ("@F", "yes"));

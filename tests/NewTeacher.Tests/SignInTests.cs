@@ -29,7 +29,7 @@ namespace NewTeacher.Tests
         static bool Remembered(int id) => App.DataBase.Connection.Table<TblUser>().ToList().Any(u => u.ServerUserID == id && u.UserViseble == "yes");
 
         [Fact]
-        public void J2_RememberedStudentOpensMainPageAndRecordsVersion()
+        public void RememberedStudentOpensMainPageAndRecordsVersion()
         {
             Student.LogIn();
             Student.Sql("UPDATE TblServerStudent SET Active=@Active, Vergion=NULL WHERE ServerStudentID=@ID", ("@Active", Inactive), ("@ID", 1));
@@ -41,7 +41,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J3_LogInOpensMainPageByTheStudentsFlags()
+        public void LogInOpensMainPageByTheStudentsFlags()
         {
             Student.Start();
             Student.Sql("UPDATE TblServerStudent SET Active=@Active WHERE ServerStudentID=@ID", ("@Active", Inactive), ("@ID", 1));
@@ -57,7 +57,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J3_WrongPasswordUnknownOrConnectedIsRefused()
+        public void WrongPasswordUnknownOrConnectedIsRefused()
         {
             Student.Start();
             Phone.Type("TxtUser", "01012345678");
@@ -77,7 +77,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J4_SignUpMakesAnInactiveStudentAndOpensTheLockedMainPage()
+        public void SignUpMakesAnInactiveStudentAndOpensTheLockedMainPage()
         {
             Student.Start();
             // A group of the same name and stage at another centre.
@@ -101,7 +101,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J4_SigningUpAgainUpdatesUnlessConnected()
+        public void SigningUpAgainUpdatesUnlessConnected()
         {
             Student.Start();
             Phone.Tap("BtnSignUP");
@@ -127,7 +127,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J4_EmptyFieldShortPhoneOrShortNameIsRefused()
+        public void EmptyFieldShortPhoneOrShortNameIsRefused()
         {
             Student.Start();
             Phone.Tap("BtnSignUP");

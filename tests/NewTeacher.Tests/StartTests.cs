@@ -6,7 +6,7 @@ namespace NewTeacher.Tests
     public class StartTests
     {
         [Fact]
-        public void J1_SameVersionShowsSplashThenLogin()
+        public void SameVersionShowsSplashThenLogin()
         {
             Student.Start();
             Assert.Contains("== FrmSplachScreen ==", Phone.Screen);
@@ -15,7 +15,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J1_UnreachableServerStillShowsSplashThenLogin()
+        public void UnreachableServerStillShowsSplashThenLogin()
         {
             Student.Start();
             Student.ServerDown();
@@ -25,7 +25,7 @@ namespace NewTeacher.Tests
         }
 
         [Fact]
-        public void J1_OtherVersionOpensStoreLinkAndNoPage()
+        public void OtherVersionOpensStoreLinkAndNoPage()
         {
             Student.Start("0.9");
             Assert.Contains("open https://play.google.com/store/apps/details?id=com.DorroBex.MB_Biology", Phone.Screen);
